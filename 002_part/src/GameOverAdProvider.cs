@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Base for the per-platform ad provider components. It declares no members.
+/// </summary>
+public abstract class GameOverAdProvider : MonoBehaviour {
+}

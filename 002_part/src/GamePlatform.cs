@@ -1,0 +1,12 @@
+using System;
+using UnityEngine;
+
+public class GamePlatform : MonoBehaviour {
+	/// <summary>
+	/// Static, not const, so it can be reassigned at runtime.
+	/// </summary>
+	public static String app_platform = "Google";
+	
+	public const String playhaven_app = "";
+	public const String playhaven_secret = "";
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class GrowLblBg : MonoBehaviour
+{
+
+    public UILabel label;
+
+    public UISlicedSprite sprite;
+
+    private float prevLength;
+
+    private void Awake()
+    {
+        if (this.sprite == null)
+        {
+            this.sprite = base.GetComponent<UISlicedSprite>();
+        }
+    }
+
+    private void Update()
+    {
+        // The sprite is resized only when the label width changes, not every frame.
+        if ((double)this.label.relativeSize.x != (double)this.prevLength)
+        {
+            // Empty text hides the background without resizing it; prevLength is left as it was,
+            // so this check repeats each frame.
+            if (string.IsNullOrEmpty(this.label.text))
+            {
+                this.sprite.enabled = false;
+                return;
+            }
+            Vector3 localScale = this.sprite.transform.localScale;
+            // Example: a relative width of 2.5 gives 2.5 * 34 + 3 = 88.
+            localScale.x = this.label.relativeSize.x * 34f + 3f;
+            this.sprite.transform.localScale = localScale;
+            this.prevLength = this.label.relativeSize.x;
+        }
+    }
+}

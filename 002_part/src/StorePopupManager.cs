@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StorePopupManager : SlideUpPanelScript
+{
+	/// <summary>
+	/// Static, so shared by every popup instance. It stays null until some caller assigns it.
+	/// </summary>
+	public static string origin = null;
+}
