@@ -65,7 +65,7 @@ public class BrinerexAdsDemo : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		Yerdy.SetLogLevel(Yerdy.LogLevel.LogLevelDebug);
+		Yerdy.SetLogLevel(Yerdy.LogLevel.DEBUG);
 		// Yerdy is initialised before the video handlers' Start methods log ad requests to it.
 		Yerdy.Init("YOUR_YERDY_PUBLISHER_KEY", null, null, null, null, null, null);
 
@@ -284,7 +284,7 @@ public class BrinerexAdsDemo : MonoBehaviour {
 			x += labelWidth + HorizontalPadding;
 			
 			// fetch it
-			bool vidSvcEnabled = ParseAdsService.GetInstance.GetSetting<bool>(true, new string[] {"VideoSettings", "enabled"});
+			bool vidSvcEnabled = FetchSettings.GetInstance.GetSetting<bool>(true, new string[] {"VideoSettings", "enabled"});
 			GUI.Label (new Rect (x, y + (GuiLabelHeight / 2f), labelWidth, GuiLabelHeight), "" + vidSvcEnabled);
 			
 			//---------------------------

@@ -90,7 +90,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 			return false;
 		}
 		// Availability also depends on the remote VideoSettings "enabled" value.
-		if (ParseAdsService.GetInstance.GetSetting<bool>(true, "VideoSettings", "enabled")) {
+		if (FetchSettings.GetInstance.GetSetting<bool>(true, "VideoSettings", "enabled")) {
 			List<string> order = GetVideoOrder();
 			foreach (string providerName in order) {
 				AbstractVideoHandler handler = nameToHandler[providerName];
@@ -167,6 +167,11 @@ public class BrinerexVideoManager : MonoBehaviour {
 	public void ShowVideoFrom(VideoProvider provider) {		
 		typeToHandler[provider].ShowVideo();
 	}
+
+	public bool IsVideoAvailableFrom(VideoProvider provider) {
+		AbstractVideoHandler handler;
+		return typeToHandler.TryGetValue(provider, out handler) && handler.HasVideos();
+	}
 	
 	public void RequestVideo() {
 		foreach(AbstractVideoHandler avh in new[] { adColony }) {
@@ -225,7 +230,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 	/// The order is fixed to the single entry "Fyber". Each entry must be a key in nameToHandler.
 	/// </summary>
 	private List<string> GetVideoOrder() {
-		ParseAdsService paService = ParseAdsService.GetInstance;
+		FetchSettings paService = FetchSettings.GetInstance;
 
 		List<string> videoOrder = new List<string>() ;
 		videoOrder.Add("Fyber");

@@ -40,7 +40,7 @@ public class BuyWeaponPanel : MonoBehaviour
     public void ShowWeaponInfo()
     {
         // Throws if called while the panel is hidden, since currentWeapon has no value then.
-        Menu.instance.ShowWeaponLevelDialog(currentWeapon.Value);
+        Menu.instance.ShowWeaponLevelDialog(currentWeapon.Value, false);
     }
 
     public void Show(GrenadeManager.GrenadeType weapon, InventoryManager.ComsumableType consumableType, float yOffset, Action onBuyCallback)

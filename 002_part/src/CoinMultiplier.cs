@@ -1,5 +1,4 @@
 using System;
-using Apache.NFS;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace

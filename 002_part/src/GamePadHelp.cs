@@ -1,5 +1,4 @@
 using UnityEngine;
-using TwoDee.Controls;
 
 public class GamePadHelp : Dialog
 {

@@ -18,7 +18,7 @@ public class InAppPurchase : MonoBehaviour
 	[SerializeField] private InAppPurchaseProvider googleProvider = null;
 	[SerializeField] private InAppPurchaseProvider amazonProvider = null;
 	
-	public ProductInAppPanel inAppPanel = null;
+	public IAPPanel inAppPanel = null;
 	
 	public Dictionary<StoreItem,string> productToPrice = new Dictionary<StoreItem, string>();
 		
@@ -26,7 +26,7 @@ public class InAppPurchase : MonoBehaviour
 	public OnPurchaseSuccessfull purchaseSuccessfullDelegate = null;
 	public OnPurchaseCancel purchaseCanceledDelegate = null;
 	
-	public GenericDialog dialog = null;
+	public Dialog dialog = null;
 	
 	public static string directOrigin = null;
 		

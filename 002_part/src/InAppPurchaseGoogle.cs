@@ -14,7 +14,7 @@ public class InAppPurchaseGoogle : InAppPurchaseProvider
     protected bool isSandboxed = false;
     bool queryingInventory = false;
 	
-    public virtual bool InitOnAwake()
+    public override bool InitOnAwake()
     {
         return false;
     }
@@ -28,7 +28,7 @@ public class InAppPurchaseGoogle : InAppPurchaseProvider
     }
 
 
-    public bool IsIniting()
+    public override bool IsIniting()
     {
         return googleIniting;
     }

@@ -45,5 +45,5 @@ public class InAppPurchaseProvider : MonoBehaviour
     }
 
 
-    public bool IsIniting() { return false; }
+    public virtual bool IsIniting() { return false; }
 }

@@ -60,7 +60,12 @@ public class MultiWallAndroid : OfferwallProvider
 	
 	void Awake()
 	{
-		
+		instance = this;
+	}
+	
+	void Start()
+	{
+		if (SupportsPlatform(Application.platform)) Initialize();
 	}
 	
 	public override void Initialize()

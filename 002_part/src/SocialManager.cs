@@ -33,7 +33,7 @@ public class SocialManager : MonoBehaviour
 
 	public FBConnectScreen fbConnectScreen;
 
-	public GenericDialog dialog;
+	public Dialog dialog;
 
 	public string imgNameToShare = null;
 

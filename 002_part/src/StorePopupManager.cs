@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class StorePopupManager : SlideUpPanelScript
+public class StorePopupManager : PanelSlider
 {
 	/// <summary>
 	/// Static, so shared by every popup instance. It stays null until some caller assigns it.

@@ -1,0 +1,1 @@
+public enum AdStatus { Running, Success, Failed }

@@ -1,0 +1,15 @@
+namespace BrinerexAds
+{
+	/// <summary>
+	/// The platform the ad layer serves, set by BrinerexAdLib.SetPlatform.
+	/// </summary>
+	public static class BrinerexAdsPlatform
+	{
+		public static Platform currentPlatform = Platform.GOOGLE;
+
+		public static string getAppVersion()
+		{
+			return GameConstants.versionNumber;
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public abstract class InventoryListener : MonoBehaviour {
+	public abstract void UpdateInventory(int count);
+}

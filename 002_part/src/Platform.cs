@@ -1,0 +1,4 @@
+namespace BrinerexAds
+{
+	public enum Platform { IOS, GOOGLE, AMAZON }
+}

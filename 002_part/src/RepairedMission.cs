@@ -1,0 +1,5 @@
+public class RepairedMission : Mission {
+	void OnRepaired() {
+		Count(1);
+	}
+}

@@ -1,0 +1,5 @@
+public class RubyGiftingPanel : Dialog {
+	public void CloseOnBack() {
+		Dismiss();
+	}
+}

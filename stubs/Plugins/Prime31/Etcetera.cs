@@ -1,0 +1,24 @@
+// Stand-in for Prime31's Etcetera helpers used by the social code (HomeMadeEtcetera's activity view, ResultLogger).
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace Prime31
+{
+	public static class HomeMadeEtcetera
+	{
+		public static bool activityViewShowing;
+
+		public static void hideActivityView()
+		{
+			activityViewShowing = false;
+		}
+	}
+
+	public static class ResultLogger
+	{
+		public static void logObject(object result)
+		{
+			Debug.Log(JsonConvert.SerializeObject(result));
+		}
+	}
+}

@@ -1,0 +1,130 @@
+// Stand-in for Unity's engine: audio, colliders, rigid bodies and legacy animation.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class AudioClip : Object
+	{
+		public float length = 1f;
+	}
+
+	public class AudioSource : Behaviour
+	{
+		float playStart = -1f, playEnd = -1f;
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f;
+		public bool loop;
+		public bool isPlaying
+		{
+			get { float now = Time.realtimeSinceStartup; return playStart >= 0f && now >= playStart && (loop || now < playEnd); }
+		}
+		public void Play() { PlayDelayed(0f); }
+		public void PlayDelayed(float delay)
+		{
+			if (clip == null) return;
+			playStart = Time.realtimeSinceStartup + delay;
+			playEnd = playStart + clip.length / Mathf.Max(pitch, 0.01f);
+		}
+		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			if (clip == null) return;
+			float now = Time.realtimeSinceStartup;
+			if (!isPlaying) playStart = now;
+			playEnd = Mathf.Max(playEnd, now + clip.length);
+		}
+		public void Stop() { playStart = playEnd = -1f; }
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume = 1f;
+		public static bool pause;
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled = true;
+	}
+
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public float mass = 1f;
+		public bool isKinematic, useGravity = true;
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (isKinematic) return;
+			float dt = Time.fixedDeltaTime;
+			switch (mode)
+			{
+				case ForceMode.Force: velocity += force / mass * dt; break;
+				case ForceMode.Acceleration: velocity += force * dt; break;
+				case ForceMode.Impulse: velocity += force / mass; break;
+				default: velocity += force; break;
+			}
+		}
+		// Integrates gravity and velocity in the fixed step (no collisions are simulated).
+		internal void Step(float dt)
+		{
+			if (isKinematic) return;
+			if (useGravity) velocity += new Vector3(0f, -9.81f, 0f) * dt;
+			transform.position += velocity * dt;
+		}
+	}
+
+	public sealed class AnimationClip : Object
+	{
+		public float length = 1f;
+	}
+
+	public sealed class AnimationState
+	{
+		internal AnimationClip clip;
+		internal bool playing;
+		public string name;
+		public float time, speed = 1f;
+		public float length { get { return clip.length; } }
+	}
+
+	// Legacy animation: a played state advances in scaled time and stops at its clip's end.
+	public class Animation : Behaviour
+	{
+		readonly List<AnimationState> states = new List<AnimationState>();
+		public AnimationClip clip;
+
+		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			states.RemoveAll(s => s.name == newName);
+			states.Add(new AnimationState { name = newName, clip = clip });
+			if (this.clip == null) this.clip = clip;
+		}
+		public bool isPlaying { get { return states.Exists(s => s.playing); } }
+		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
+		public bool Play() { AnimationState st = states.Find(s => s.clip == clip); return st != null && Play(st.name); }
+		public bool Play(string animation)
+		{
+			AnimationState st = this[animation];
+			if (st == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
+			foreach (AnimationState s in states) s.playing = false;
+			st.playing = true;
+			st.time = 0f;
+			return true;
+		}
+		public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.time = 0f; } }
+		internal void Step(float dt)
+		{
+			foreach (AnimationState s in states)
+			{
+				if (!s.playing) continue;
+				s.time += dt * s.speed;
+				if (s.time >= s.length) { s.playing = false; s.time = 0f; }
+			}
+		}
+	}
+}
