@@ -81,6 +81,8 @@ public static partial class Scenes
 		Hud(hud, offers);
 		MenuRoot(Kit.Root("Menu"), hud);
 		Kit.Fill();
+		// The double-coins buttons have no description label (MakeEarnCoinsButton runs before they hold a product).
+		foreach (IAPPanel p in Object.FindObjectsOfType<IAPPanel>()) Object.DestroyImmediate(p.doubleCoinsButton.productDescriptionLabel.gameObject);
 	}
 
 	static void Truck(GameObject game)
@@ -130,8 +132,11 @@ public static partial class Scenes
 	static void IapPanel(GameObject parent, string name, string subcategory, OfferwallDialog offers)
 	{
 		GameObject go = Kit.Obj(parent, name);
+		go.AddComponent<UIPanel>();
 		IAPPanel p = go.AddComponent<IAPPanel>();
 		p.subcategory = subcategory;
+		p.noAdsLabel = Kit.Add<UILabel>(go, name + "NoAds");
+		p.noAdsLabel.text = "Any purchase removes ads!";
 		p.offerwallDialog = offers;
 		int n = subcategory == "Coins" ? 4 : 3;
 		p.buttons = new IAPButton[n];
@@ -140,8 +145,7 @@ public static partial class Scenes
 		p.dblCoinsGroup = Kit.Obj(go, name + "DoubleCoins");
 		p.doubleCoinsButton = IapButton(p.dblCoinsGroup, name + "DoubleCoinsButton");
 		p.doubleCoinsBoughtLabel = Kit.Add<UILabel>(p.dblCoinsGroup, name + "DoubleCoinsBought");
-		IAPButton convert = IapButton(go, name + "Convert");
-		convert.isConvertCoins = true;
+		if (subcategory == "Coins") IapButton(go, name + "Convert").isConvertCoins = true;
 		p.restoreButton = Kit.Button(go, name + "Restore", go, "RestoreClicked", "Restore");
 		Kit.Button(go, name + "Close", go, "OnCloseClicked", "Close");
 		p.stuffToMoveUp = new GameObject[0];

@@ -255,11 +255,12 @@ public class InAppPurchase : MonoBehaviour
 	IEnumerator PurchaseAfterStoreInit(StoreItem product)
 	{
 		timeWaited = 0.0f;
+		float waitStart = Time.realtimeSinceStartup; // real time: the IAP panel pauses the game (timeScale 0)
 		Dialog.Instance.ShowNoButtons ("Contacting Store", "Contacting Store...", true);
 		while((provider.IsIniting()) && (timeWaited < 9.0f))
 		{
-			yield return new WaitForSeconds (.1f);
-			timeWaited += .1f;
+			yield return null;
+			timeWaited = Time.realtimeSinceStartup - waitStart;
 		}		
 		Dialog.Instance.Dismiss();
 

@@ -16,6 +16,8 @@ public class PanelActiveUtil : MonoBehaviour
 		PanelActiveUtil util = panel.GetComponent<PanelActiveUtil>();
 		if (util == null) util = panel.AddComponent<PanelActiveUtil>();
 		util.observers.Add(observer);
+		// An observer added while its panel is already up (from Start) hears of it at once.
+		if (panel.activeInHierarchy) observer(true);
 	}
 
 	public static void RemoveObserver(GameObject go, Action<bool> observer)

@@ -44,9 +44,11 @@ public static class AmazonIAPManager
 
 public static class AmazonIAP
 {
-	// Test hooks, set by tests only: testPays makes purchases pay; testItems are the products the store lists.
+	// Test hooks, set by tests only: testPays makes purchases pay; testItems are the products the store lists;
+	// testEntitled are the skus the account already owns.
 	public static bool testPays;
 	public static List<AmazonItem> testItems = new List<AmazonItem>();
+	public static List<string> testEntitled = new List<string>();
 
 	static int receipts;
 
@@ -65,9 +67,11 @@ public static class AmazonIAP
 
 	public static void initiatePurchaseRequest(string sku)
 	{
-		if (!testPays)
+		string reason = testEntitled.Contains(sku) ? "Already Entitled" : testPays ? null : "Purchase failed: no payment method on this account";
+		if (reason != null)
 		{
-			Host.Later(() => AmazonIAPManager.purchaseFailedEvent?.Invoke("Purchase failed: no payment method on this account"));
+			Debug.Log("AmazonIAP: " + sku + ": " + reason);
+			Host.Later(() => AmazonIAPManager.purchaseFailedEvent?.Invoke(reason));
 			return;
 		}
 		receipts++;

@@ -101,10 +101,13 @@ public static class GoogleIAB
 
 	public static void consumeProduct(string sku)
 	{
-		GooglePurchase p = owned.Find(o => o.productId == sku);
-		owned.Remove(p);
-		if (p != null) Host.Later(() => GoogleIABManager.consumePurchaseSucceededEvent?.Invoke(p));
-		else Host.Later(() => GoogleIABManager.consumePurchaseFailedEvent?.Invoke("Item not owned: " + sku));
+		// The consumption takes effect when the store answers, a frame later.
+		Host.Later(() =>
+		{
+			GooglePurchase p = owned.Find(o => o.productId == sku);
+			if (p != null && owned.Remove(p)) GoogleIABManager.consumePurchaseSucceededEvent?.Invoke(p);
+			else GoogleIABManager.consumePurchaseFailedEvent?.Invoke("Item not owned: " + sku);
+		});
 	}
 
 	public static void consumeProducts(string[] skus)
