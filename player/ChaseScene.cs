@@ -29,7 +29,7 @@ public static partial class Scenes
 		Kit.Obj(game, "Boss").AddComponent<CoinGoblin>().isBoss = true;
 		GameObject coins = Kit.Obj(game, "CoinManager");
 		coins.AddComponent<CoinManager>();
-		for (int i = 0; i < 10; i++) Kit.Obj(coins, "Coin" + i, false).AddComponent<GameDropItem>();
+		for (int i = 0; i < 10; i++) Kit.Obj(coins, "Coin" + i).AddComponent<GameDropItem>();
 		GameObject crate = Kit.Obj(game, "PopupCrate");
 		crate.AddComponent<PopupCrate>();
 		crate.AddComponent<MeshRenderer>();
@@ -244,6 +244,7 @@ public static partial class Scenes
 		m.startButton = start.GetComponent<UIButton>();
 		start.AddComponent<UIButtonKeys>();
 		m.startButtonSpin = start.AddComponent<SlowingSpin>();
+		m.startButtonSpin.receiver = root;
 		m.startButtonTween = Kit.Tween<TweenPosition>(start);
 		m.title = Kit.Add<UILabel>(main, "Title");
 		m.title.text = "Truck vs Bears";
@@ -288,9 +289,9 @@ public static partial class Scenes
 		m.infoButton = Kit.Obj(over, "InfoButton");
 		m.toggleMissionsButton = Kit.Button(pause, "ToggleMissionsButton", root, "ShowMissions");
 		m.toggleMissionsLabel = Kit.Add<UILabel>(m.toggleMissionsButton, "ToggleMissionsLabel");
-		m.missionsBgBlocker = Kit.Obj(pause, "MissionsBgBlocker");
-		m.missionsCloseButton = Kit.Button(pause, "HideMissionsButton", root, "HideMissions", "Hide Missions");
-		m.missionsContinueButton = Kit.Button(pause, "MissionsContinueButton", root, "HideMissions", "Continue");
+		m.missionsBgBlocker = Kit.Obj(pause, "MissionsBgBlocker", false);
+		m.missionsCloseButton = Kit.Button(pause, "HideMissionsButton", root, "HideMissions", "Hide Missions", false);
+		m.missionsContinueButton = Kit.Button(pause, "MissionsContinueButton", root, "HideMissions", "Continue", false);
 		m.actualMissionDisplays = Kit.Obj(pause, "Missions");
 		m.mission1 = Mission(m.actualMissionDisplays, "Mission1");
 		m.mission2 = Mission(m.actualMissionDisplays, "Mission2");

@@ -1,6 +1,7 @@
 // The start: plays the game's scenes on the engine stand-in and reads a player's commands from standard input.
 using System;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -32,7 +33,7 @@ public static class Program
 		{
 			case "quit": return false;
 			case "tap": if (!Host.Tap(Rest(line))) Console.WriteLine("no active object named " + Rest(line)); Host.RunFrames(2); break;
-			case "send": Host.Send(w[1], w[2], w.Length > 3 ? w[3] : null); Host.RunFrames(2); break;
+			case "send": Send(w[1], w[2], w.Length > 3 ? w[3] : null); Host.RunFrames(2); break;
 			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.RunFrames(2); break;
 			case "wait": Host.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 			case "pause": Host.PauseApp(); Host.RunFrames(2); break;
@@ -44,6 +45,23 @@ public static class Program
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
 		return true;
+	}
+
+	// A native plugin's UnitySendMessage passes text; a number or enum name goes to a method that takes one, as the game's callers pass it.
+	static void Send(string name, string method, string arg)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go != null && arg != null)
+			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+				foreach (MethodInfo m in b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					Type t = m.Name == method && m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+					if (t == typeof(string)) break;
+					if (t == null) continue;
+					try { go.SendMessage(method, t.IsEnum ? Enum.Parse(t, arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture)); return; }
+					catch (Exception) { }	// not a value of that type: sent as text
+				}
+		Host.Send(name, method, arg);
 	}
 
 	static string Rest(string line)
