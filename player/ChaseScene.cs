@@ -29,7 +29,7 @@ public static partial class Scenes
 		Kit.Obj(game, "Boss").AddComponent<CoinGoblin>().isBoss = true;
 		GameObject coins = Kit.Obj(game, "CoinManager");
 		coins.AddComponent<CoinManager>();
-		for (int i = 0; i < 10; i++) Kit.Obj(coins, "Coin" + i, false).AddComponent<GameDropItem>();
+		for (int i = 0; i < 10; i++) Kit.Obj(coins, "Coin" + i).AddComponent<GameDropItem>();
 		GameObject crate = Kit.Obj(game, "PopupCrate");
 		crate.AddComponent<PopupCrate>();
 		crate.AddComponent<MeshRenderer>();
@@ -165,15 +165,15 @@ public static partial class Scenes
 		WeaponSelectDialog d = go.AddComponent<WeaponSelectDialog>();
 		d.titleLabel = Kit.Add<UILabel>(go, name + "Title");
 		d.bodyLabel = Kit.Add<UILabel>(go, name + "Body");
-		d.okButton = Kit.Button(go, name + "Ok", go, "OkClicked", "OK");
 		d.noButton = Kit.Button(go, name + "No", go, "NoClicked", "No");
 		d.tweenPanel = Kit.Tween<TweenPosition>(Kit.Obj(go, name + "Panel"));
-		d.selectButton = Kit.Button(go, name + "Select", go, "SelectClicked", "Select").GetComponent<UIButton>();
+		d.okButton = Kit.Button(go, name + "Select", go, "SelectClicked", "Select");
+		d.selectButton = d.okButton.GetComponent<UIButton>();
 		d.unlockWeaponButton = Kit.Button(go, name + "Unlock", go, "UnlockWeapon", "Unlock");
 		Kit.Button(go, name + "Close", go, "Hide", "Close");
 		d.currentWeaponLabel = Kit.Add<UILabel>(go, name + "WeaponName");
 		d.currentWeaponDescLabel = Kit.Add<UILabel>(go, name + "WeaponDesc");
-		d.unlockWeaponPrice = Kit.Add<UILabel>(go, name + "UnlockPrice");
+		d.unlockWeaponPrice = Kit.Add<UILabel>(d.unlockWeaponButton, name + "UnlockPrice");
 		GameObject scroll = Kit.Obj(d.tweenPanel.gameObject, name + "Scroll");
 		scroll.AddComponent<UIPanel>();
 		GameObject grid = Kit.Obj(scroll, name + "Grid");
@@ -185,14 +185,26 @@ public static partial class Scenes
 			WeaponButtonNew wb = b.AddComponent<WeaponButtonNew>();
 			wb.grenadeType = weapons[i];
 			wb.consumableType = consumables[i];
+			wb.countLabel = Kit.Add<UILabel>(b, weapons[i] + "Count");
+			Kit.Wire(b, go, "ScrollToObject");
+			Kit.Add<UILabel>(wb.lockSprite = Kit.Obj(b, weapons[i] + "Lock"), weapons[i] + "Locked").text = "LOCKED";
+			Kit.Add<UILabel>(wb.newSprite = Kit.Obj(b, weapons[i] + "New"), weapons[i] + "NewLabel").text = "NEW";
 		}
 		GameObject upgrade = Kit.Obj(go, name + "Upgrade");
 		d.upgradeDisplay = upgrade.AddComponent<GrenadeUpgradeDisplay>();
-		Kit.Wire(Kit.Obj(upgrade, name + "UpgradeButton"), go, "UpgradeClicked");
+		d.upgradeDisplay.upgradeButton = Kit.Wire(Kit.Obj(upgrade, name + "UpgradeButton"), go, "UpgradeClicked");
+		d.upgradeDisplay.levelLabel = Kit.Add<UILabel>(upgrade, name + "Level");
+		d.upgradeDisplay.progressLabel = Kit.Add<UILabel>(upgrade, name + "Progress");
+		d.upgradeDisplay.priceLabel = Kit.Add<UILabel>(d.upgradeDisplay.upgradeButton, name + "UpgradePrice");
 		GameObject buy = Kit.Obj(go, name + "BuyPanel");
 		d.weaponBuyPanel = buy.AddComponent<BuyWeaponPanelNew>();
 		d.weaponBuyPanel.weaponSelect = d;
-		for (int i = 1; i <= 3; i++) Kit.Wire(Kit.Obj(buy, name + "Buy" + i), buy, "BuySlot" + i);
+		for (int i = 1; i <= 3; i++)
+		{
+			GameObject slot = Kit.Wire(Kit.Obj(buy, name + "Buy" + i), buy, "BuySlot" + i);
+			Set(d.weaponBuyPanel, "buyQtyLabel" + i, Kit.Add<UILabel>(slot, name + "Qty" + i));
+			Set(d.weaponBuyPanel, "buyCostLabel" + i, Kit.Add<UILabel>(slot, name + "Cost" + i));
+		}
 	}
 
 	static void Hud(GameObject root, OfferwallDialog offers)
@@ -204,12 +216,13 @@ public static partial class Scenes
 		hud.weaponButton = Kit.Button(root, "WeaponButton", root, "WeaponButtonClicked");
 		Kit.Add<UILabel>(hud.gameOverText = Kit.Obj(root, "GameOverText"), "GameOverLabel").text = "GAME OVER";
 		hud.hudBottom = Kit.Obj(root, "HudBottom");
+		Kit.Button(hud.hudBottom, "PowerupButton", root, "RightToolBoxTapped");
 		hud.pauseBG = Kit.Obj(root, "PauseBG");
 		InventoryManager.ComsumableType[] kinds = { InventoryManager.ComsumableType.Nukes, InventoryManager.ComsumableType.BossNuke, InventoryManager.ComsumableType.RepairKits, InventoryManager.ComsumableType.None, InventoryManager.ComsumableType.None };
 		hud.powerupIndicators = new PowerupActive[2];
 		for (int i = 0; i < kinds.Length; i++)
 		{
-			PowerupActive p = Kit.Add<PowerupActive>(hud.hudBottom, kinds[i] == InventoryManager.ComsumableType.None ? "Indicator" + (i - 2) : kinds[i] + "Button");
+			PowerupActive p = Kit.Add<PowerupActive>(hud.hudBottom, kinds[i] == InventoryManager.ComsumableType.None ? "Indicator" + (i - 2) : "Use" + kinds[i]);
 			p.onlyConsumableType = kinds[i];
 			p.remainingLabel = Kit.Add<UILabel>(p.gameObject, p.name + "Count");
 			if (i >= 3) hud.powerupIndicators[i - 3] = p;
@@ -244,6 +257,7 @@ public static partial class Scenes
 		m.startButton = start.GetComponent<UIButton>();
 		start.AddComponent<UIButtonKeys>();
 		m.startButtonSpin = start.AddComponent<SlowingSpin>();
+		m.startButtonSpin.receiver = root;
 		m.startButtonTween = Kit.Tween<TweenPosition>(start);
 		m.title = Kit.Add<UILabel>(main, "Title");
 		m.title.text = "Truck vs Bears";

@@ -23,10 +23,13 @@ public class ElectricFence : MonoBehaviour {
 		if (fenceModel != null) fenceModel.SetActive(true);
 	}
 
+	// Turning an active fence off takes its indicator off the HUD.
 	public static void Reset() {
 		if (instance == null) return;
+		bool was = instance.active;
 		instance.active = false;
 		if (instance.fenceModel != null) instance.fenceModel.SetActive(false);
+		if (was) PowerupActive.Refresh();
 	}
 
 	public void Zap(EnemyCharacter bear) {

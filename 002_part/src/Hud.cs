@@ -77,6 +77,14 @@ public class Hud : MonoBehaviour {
 		LeftToolBoxTapped(GrenadeManager.instance.currentWeapon, false);
 	}
 
+	// The HUD's power-up button opens the power-up select dialog.
+	void RightToolBoxTapped() {
+		WeaponSelectDialog toolBox = WeaponSelectDialog.PSDInstance;
+		if (toolBox != null && !IsUp(toolBox) && !leftToolBoxUp) {
+			toolBox.ShowWeaponSelectDialog(GrenadeManager.GrenadeType.ElecFence);
+		}
+	}
+
 	public void HideAllToolboxes() {
 		HideLeftToolBox(false);
 		HideRightToolBox(false);

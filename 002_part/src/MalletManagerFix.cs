@@ -13,8 +13,11 @@ public class MalletManagerFix : MonoBehaviour {
 		instance = this;
 	}
 
+	// Back to the normal mallet; the big one's indicator leaves the HUD.
 	public static void Reset() {
-		if (instance != null) instance.currMalletType = Mallet.MalletType.Normal;
+		if (instance == null || instance.currMalletType == Mallet.MalletType.Normal) return;
+		instance.currMalletType = Mallet.MalletType.Normal;
+		PowerupActive.Refresh();
 	}
 
 	public void Smash(EnemyCharacter bear) {

@@ -1,8 +1,10 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Lays the HUD power-up buttons out in slots, in the order they became available.
+/// Lays the HUD power-up buttons out in slots, in the order they became available; the others wait
+/// in the pool, off the HUD.
 /// </summary>
 public class PowerupManager : MonoBehaviour {
 	public static PowerupManager instance;
@@ -12,6 +14,13 @@ public class PowerupManager : MonoBehaviour {
 
 	void Awake() {
 		instance = this;
+	}
+
+	// After the buttons registered in their Start: the ones in stock take slots, the rest go to the pool.
+	IEnumerator Start() {
+		yield return null;
+		PowerupActive.ActivateAvailButtons();
+		Layout();
 	}
 
 	public void MoveToEmptySlot(InventoryManager.ComsumableType type) {
@@ -30,6 +39,9 @@ public class PowerupManager : MonoBehaviour {
 			if (PowerupActive.powerupButtons.TryGetValue(slots[i], out button) && button != null) {
 				button.transform.localPosition = firstSlot + slotStep * i;
 			}
+		}
+		foreach (KeyValuePair<InventoryManager.ComsumableType, PowerupActive> pair in PowerupActive.powerupButtons) {
+			if (pair.Value != null && !slots.Contains(pair.Key)) NGUITools.SetActive(pair.Value.gameObject, false);
 		}
 	}
 }
