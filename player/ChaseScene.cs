@@ -31,8 +31,17 @@ public static partial class Scenes
 		coins.AddComponent<CoinManager>();
 		for (int i = 0; i < 10; i++) Kit.Obj(coins, "Coin" + i, false).AddComponent<GameDropItem>();
 		GameObject crate = Kit.Obj(game, "PopupCrate");
-		crate.AddComponent<PopupCrate>();
-		crate.AddComponent<MeshRenderer>();
+		PopupCrate popup = crate.AddComponent<PopupCrate>();
+		popup.nonExplodeRenderer = crate.AddComponent<MeshRenderer>();
+		crate.AddComponent<AudioSource>();
+		popup.exploder = Kit.Add<ModelExploder>(crate, "CratePieces");
+		for (int i = 0; i < 4; i++) Kit.Obj(popup.exploder.gameObject, "CratePiece" + i).transform.localPosition = new Vector3(i % 2 - 0.5f, i / 2, 0f);
+		game.AddComponent<MeshMemManager>();
+		game.AddComponent<MemoryProfiler>();
+		DecalPool decals = Kit.Obj(game, "Decals").AddComponent<DecalPool>();
+		decals.defaultY = 0.05f;
+		decals.decals = new DecalPool.DecalHolder[4];
+		for (int i = 0; i < 4; i++) decals.decals[i] = new DecalPool.DecalHolder { holder = Kit.Obj(decals.gameObject, "Decal" + i) };
 		Truck(game);
 		Road(game);
 
@@ -63,7 +72,7 @@ public static partial class Scenes
 		level.fbButton = Kit.Button(level.gameObject, "LevelShareButton", level.gameObject, "ShareClicked", "Share");
 		level.tweenPanel = Kit.Tween<TweenScale>(level.gameObject);
 		GamePadHelp pad = Dialog<GamePadHelp>(dialogs, "GamePadHelp");
-		pad.gameObject.AddComponent<UITexture>();
+		pad.uiTexture = pad.gameObject.AddComponent<UITexture>();
 		Kit.Wire(pad.okButton, pad.gameObject, "Hide");
 		OfferwallDialog offers = OfferDialog(dialogs);
 		IapPanel(dialogs, "CoinsPanel", "Coins", offers);
@@ -113,6 +122,9 @@ public static partial class Scenes
 			ct.knotSpaceing = 20f;
 			ct.variation = new Vector2(0f, 2f);
 		}
+		RoadTileManager tiles = game.GetComponent<RoadTileManager>();
+		tiles.tiles = road.GetComponentsInChildren<CustomTile>();
+		tiles.tileLength = 100f;
 	}
 
 	static OfferwallDialog OfferDialog(GameObject parent)
@@ -220,7 +232,11 @@ public static partial class Scenes
 		cm.label = Kit.Add<UILabel>(multiplier, "MultiplierLabel");
 		cm.earnMore = Kit.Button(multiplier, "EarnMoreButton", multiplier, "EarnCoins");
 		cm.buttonLabel = Kit.Add<UILabel>(cm.earnMore, "EarnMoreLabel");
-		Kit.Add<FPSngui>(root, "FPS");
+		GrowLblBg grow = multiplier.AddComponent<GrowLblBg>();
+		grow.label = cm.label;
+		grow.sprite = Kit.Add<UISlicedSprite>(multiplier, "MultiplierBg");
+		FPSngui fps = Kit.Add<FPSngui>(root, "FPS");
+		fps.label = Kit.Add<UILabel>(fps.gameObject, "FPSLabel");
 	}
 
 	static HudPopup Popup(GameObject root, string name)
@@ -261,8 +277,11 @@ public static partial class Scenes
 		{
 			GameObject panel = Kit.Obj(main, i == 0 ? "SlidePanel" : "MissionPanel");
 			PanelSlider s = m.panelSliders[i] = panel.AddComponent<PanelSlider>();
-			s.slideInTween = Kit.Tween<TweenPosition>(panel);
-			s.slideOutTween = s.slideInTween;
+			panel.transform.localPosition = new Vector3(0f, -400f, 0f);
+			TweenPosition tin = Kit.Tween<TweenPosition>(panel), tout = Kit.Tween<TweenPosition>(panel);
+			tin.from = tout.to = panel.transform.localPosition;
+			s.slideInTween = tin;
+			s.slideOutTween = tout;
 			Kit.Button(main, panel.name + "Toggle", panel, "ToggleSlide", i == 0 ? "More" : "Missions");
 		}
 		m.panelSliders[0].syncWith = m.panelSliders[1];

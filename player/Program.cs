@@ -33,7 +33,7 @@ public static class Program
 			case "quit": return false;
 			case "tap": if (!Host.Tap(Rest(line))) Console.WriteLine("no active object named " + Rest(line)); Host.RunFrames(2); break;
 			case "send": Host.Send(w[1], w[2], w.Length > 3 ? w[3] : null); Host.RunFrames(2); break;
-			case "key": Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Host.RunFrames(2); break;
+			case "key": Hold((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 0f); break;
 			case "wait": Host.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 			case "pause": Host.PauseApp(); Host.RunFrames(2); break;
 			case "resume": Host.ResumeApp(); Host.RunFrames(2); break;
@@ -44,6 +44,14 @@ public static class Program
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
 		return true;
+	}
+
+	// Holds the key for the next frame, or for that many seconds, then lets go.
+	static void Hold(KeyCode k, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += Host.Step) { Host.Key(k); Host.Frame(); }
+		Host.Key(k);
+		Host.RunFrames(2);
 	}
 
 	static string Rest(string line)

@@ -58,6 +58,15 @@ public class CoinGoblin : MonoBehaviour {
 		Hit((int)(Mathf.Sqrt(1f / d) * explosionInfo.power));
 	}
 
+	/// <summary>
+	/// A blast reaches the armoured truck through its parts (RhinoCollider), the boss directly.
+	/// </summary>
+	public void TakeExplosion(Grenade.ExplosionInfo blast) {
+		RhinoCollider[] parts = GetComponentsInChildren<RhinoCollider>();
+		if (parts.Length == 0) ApplyDamageFromExplosion(blast);
+		foreach (RhinoCollider part in parts) part.ApplyDamageFromExplosion(blast);
+	}
+
 	public void Hit(int damage) {
 		if (activeInstance != this || damage <= 0) return;
 		health -= damage;

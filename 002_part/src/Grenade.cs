@@ -32,6 +32,13 @@ public class Grenade : MonoBehaviour {
 	}
 
 	void Update() {
+		if (deflectForceApplied && shouldBounceOfBikes) {
+			// Pushed off the armoured truck (RhinoCollider): it falls away and is gone.
+			rigidbody.useGravity = true;
+			Destroy(gameObject, 1f);
+			enabled = false;
+			return;
+		}
 		t += Time.deltaTime / flightTime;
 		Vector3 truck = Truck.instance.transform.position;
 		Vector3 end = target != null ? target.position : truck + start + new Vector3(-12f, -start.y, 0f);

@@ -91,7 +91,7 @@ public class GrenadeManager : MonoBehaviour {
 			bear.ApplyDamageFromExplosion(blast);
 		}
 		if (type == GrenadeType.BossNuke && CoinGoblin.activeInstance != null) {
-			CoinGoblin.activeInstance.ApplyDamageFromExplosion(blast);
+			CoinGoblin.activeInstance.TakeExplosion(blast);
 		}
 		if (SessionMHandler.Instance != null) SessionMHandler.Instance.LogAction(SessionMHandler.LAUNCH_NUKE);
 	}

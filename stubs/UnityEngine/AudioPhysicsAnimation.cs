@@ -45,6 +45,15 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
+		public bool isTrigger;
+		internal virtual float Reach { get { return 0.5f; } }
+	}
+
+	// Trigger contacts are found between spheres: a collider's reach is its radius (0.5 for other shapes).
+	public class SphereCollider : Collider
+	{
+		public float radius = 0.5f;
+		internal override float Reach { get { return radius; } }
 	}
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }

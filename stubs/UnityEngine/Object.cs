@@ -68,7 +68,10 @@ namespace UnityEngine
 				if (type.IsAssignableFrom(typeof(GameObject))) res.Add(go);
 				foreach (Component c in go.components) if (type.IsInstanceOfType(c)) res.Add(c);
 			}
-			return res.ToArray();
+			// An array of the asked type, as Unity's is (so callers may cast it to T[]).
+			Object[] typed = (Object[])Array.CreateInstance(type, res.Count);
+			res.CopyTo(typed);
+			return typed;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }

@@ -312,6 +312,7 @@ namespace UnityEngine
 			{
 				Phase("FixedUpdate");
 				foreach (Component c in Live()) if (c is Rigidbody) ((Rigidbody)c).Step(Time.fixedDeltaTime);
+				Triggers();
 			}
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
@@ -334,6 +335,28 @@ namespace UnityEngine
 			RunDestroys(false);
 			inFrame = false;
 			if (pendingLevel != null) { string l = pendingLevel; pendingLevel = null; LoadLevelNow(l); }
+		}
+
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		// A collider with a rigidbody inside a trigger collider: both objects get OnTriggerEnter, then OnTriggerStay each step.
+		static void Triggers()
+		{
+			List<Collider> all = Live().FindAll(c => c is Collider && ((Collider)c).enabled).ConvertAll(c => (Collider)c);
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			foreach (Collider body in all)
+			{
+				if (body.rigidbody == null) continue;
+				foreach (Collider trigger in all)
+				{
+					if (!trigger.isTrigger || trigger.go == body.go || Vector3.Distance(body.transform.position, trigger.transform.position) > body.Reach + trigger.Reach) continue;
+					string message = touching.Contains((body, trigger)) ? "OnTriggerStay" : "OnTriggerEnter";
+					now.Add((body, trigger));
+					Deliver(trigger.go, message, body, true);
+					Deliver(body.go, message, trigger, true);
+				}
+			}
+			touching = now;
 		}
 
 		static void Phase(string name)
