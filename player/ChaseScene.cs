@@ -23,7 +23,9 @@ public static partial class Scenes
 		game.AddComponent<ElectricFence>();
 		game.AddComponent<MalletManagerFix>();
 		game.AddComponent<RhinoManager>();
-		game.AddComponent<HatPool>();
+		GameObject hats = Kit.Obj(game, "HatPool");
+		hats.AddComponent<HatPool>();
+		foreach (BearOutfits.OutfitDetails o in BearOutfits.outfitList) Kit.Add<Collider>(hats, o.headAccessory);
 		Kit.Obj(game, "MissionManager").AddComponent<MissionManager>();
 		Kit.Obj(game, "LaunchBombs").AddComponent<LaunchBombs>();
 		Kit.Obj(game, "Boss").AddComponent<CoinGoblin>().isBoss = true;
@@ -53,7 +55,9 @@ public static partial class Scenes
 
 		GameObject dialogs = Kit.Root("Dialogs");
 		Dialog<Dialog>(dialogs, "Dialog");
-		Dialog<InputDialog>(dialogs, "InputDialog");
+		InputDialog input = Dialog<InputDialog>(dialogs, "InputDialog");
+		input.inputField = Kit.Add<UIInput>(input.gameObject, "LevelInput");
+		input.inputField.label = Kit.Add<UILabel>(input.inputField.gameObject, "LevelInputText");
 		Dialog<RubyGiftingPanel>(dialogs, "RubyGiftingPanel");
 		Dialog<FBGiftingPanel>(dialogs, "FBGiftingPanel");
 		Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog").fbButton = Kit.Button(dialogs.transform.Find("WeaponLevelDialog").gameObject, "WeaponShareButton", null, "ShareClicked", "Share");
@@ -91,7 +95,7 @@ public static partial class Scenes
 		GameObject tail = Kit.Obj(go, "TailGate");
 		tail.AddComponent<SmoothShake>();
 		truck.tailGate = tail.transform;
-		truck.truckModelParent = tail;
+		truck.truckModelParent = Kit.Obj(tail, "TruckModel");
 		truck.skybox = Kit.Obj(game, "Skybox").AddComponent<MeshRenderer>();
 	}
 

@@ -132,4 +132,7 @@ public class UIInput : MonoBehaviour
 			if (label != null) label.text = mText;
 		}
 	}
+
+	// Typed characters, as UICamera delivers them to the selected input (send NAME OnInput TEXT).
+	void OnInput(string input) { text += input; }
 }
