@@ -22,6 +22,7 @@ namespace UnityEngine
 			Time.frames = 0;
 			Time.scaledTime = Time.unscaledTime = Time.delta = 0f;
 			Time.timeScale = 1f;
+			Random.seed = 0;
 			Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); pendingKeys.Clear();
 			later.Clear();
 			Logs.Clear();
