@@ -31,6 +31,7 @@ public class OfferwallDialog : MonoBehaviour {
 			Debug.Log ("OfferwallDialog - brinerex video manager says it has no videos...");
 			NGUITools.SetActive(videoButton, false);
 		} else {
+			NGUITools.SetActive(videoButton, true);
 			available = true;
 		}
 
@@ -38,6 +39,7 @@ public class OfferwallDialog : MonoBehaviour {
 			Debug.Log ("OfferwallDialog - brinerex offerwall manager says it can't show offers...");
 			NGUITools.SetActive(offerButton, false);
 		} else {
+			NGUITools.SetActive(offerButton, true);
 			available = true;
 		}
 		

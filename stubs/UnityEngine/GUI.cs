@@ -31,7 +31,7 @@ namespace UnityEngine
 		internal static bool Pressed(string text)
 		{
 			Text(text);
-			if (click == null || click != text) return false;
+			if (click == null || click != text.Trim()) return false;
 			click = null;
 			return true;
 		}

@@ -73,7 +73,7 @@ namespace UnityEngine
 		{
 			GameObject go = GameObject.Find(objectName);
 			if (go == null) Debug.LogWarning("SendMessage: object " + objectName + " not found!");
-			else go.SendMessage(method, arg);
+			else if (!(int.TryParse(arg, out int n) && Runtime.Deliver(go, method, n, true) > 0)) go.SendMessage(method, arg);
 		}
 
 		public static void Key(KeyCode k) { pendingKeys.Add(k); }

@@ -68,7 +68,9 @@ namespace UnityEngine
 				if (type.IsAssignableFrom(typeof(GameObject))) res.Add(go);
 				foreach (Component c in go.components) if (type.IsInstanceOfType(c)) res.Add(c);
 			}
-			return res.ToArray();
+			Object[] arr = (Object[])Array.CreateInstance(type, res.Count);
+			res.CopyTo(arr);
+			return arr;
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }

@@ -158,7 +158,7 @@ namespace UnityEngine
 			if (n == 0 && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + name + " has no receiver!");
 		}
 
-		static int Deliver(GameObject go, string name, object value, bool hasArg)
+		internal static int Deliver(GameObject go, string name, object value, bool hasArg)
 		{
 			if (go.destroyed || !go.activeInHierarchy || go.isAsset) return 0;
 			int n = 0;
