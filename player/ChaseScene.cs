@@ -44,8 +44,8 @@ public static partial class Scenes
 		social.AddComponent<FBScoreManager>();
 		GameObject gaming = Kit.Obj(services, "GamingServices");
 		GamingServicesManager gsm = gaming.AddComponent<GamingServicesManager>();
-		Set(gsm, "googleProvider", gaming.AddComponent<GoogleGamingServices>());
-		Set(gsm, "amazonProvider", gaming.AddComponent<GameCircleGamingServices>());
+		Set(gsm, "googleProvider", Kit.Add<GoogleGamingServices>(gaming, "GooglePlayGames"));
+		Set(gsm, "amazonProvider", Kit.Add<GameCircleGamingServices>(gaming, "GameCircle"));
 		GameObject iap = Kit.Obj(services, "InAppPurchase");
 		InAppPurchase purchase = iap.AddComponent<InAppPurchase>();
 		Set(purchase, "googleProvider", iap.AddComponent<InAppPurchaseGoogle>());
@@ -56,7 +56,7 @@ public static partial class Scenes
 		Dialog<InputDialog>(dialogs, "InputDialog");
 		Dialog<RubyGiftingPanel>(dialogs, "RubyGiftingPanel");
 		Dialog<FBGiftingPanel>(dialogs, "FBGiftingPanel");
-		Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog").fbButton = Kit.Button(dialogs.transform.Find("WeaponLevelDialog").gameObject, "WeaponShareButton", null, "ShareClicked", "Share");
+		Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog").fbButton = Kit.Button(dialogs.transform.Find("WeaponLevelDialog").gameObject, "WeaponShareButton", dialogs.transform.Find("WeaponLevelDialog").gameObject, "ShareClicked", "Share");
 		OptionsPanel options = Dialog<OptionsPanel>(dialogs, "OptionsPanel");
 		options.fbLogoutButton = Kit.Button(options.gameObject, "LogoutButton", options.gameObject, "Logout", "Logout");
 		PlayerLevelDialog level = Dialog<PlayerLevelDialog>(dialogs, "PlayerLevelDialog");
@@ -80,6 +80,7 @@ public static partial class Scenes
 		GameObject hud = Kit.Root("HUD");
 		Hud(hud, offers);
 		MenuRoot(Kit.Root("Menu"), hud);
+		SocialButtons(social, dialogs, GameObject.Find("Menu"));
 		Kit.Fill();
 	}
 

@@ -24,7 +24,7 @@ public class FBGiftingManager : MonoBehaviour {
 
 	public void RequestsSent(string url) {
 		UtilScript.Log("FB requests sent: " + url);
-		Dialog.Instance.ShowOk("Requests Sent", "Your friends have been asked for rubies", "OK", null);
+		Dialog.Instance.ShowOk("Requests Sent", "Your request was sent to your friends", "OK", null);
 	}
 
 	public void CheckForRequests() {

@@ -11,7 +11,7 @@ public class FBRequestConnectButton : MonoBehaviour {
 		instance = this;
 	}
 
-	void OnEnable() {
+	void Update() {
 		Refresh();
 	}
 

@@ -13,7 +13,7 @@ public class OptionsPanel : Dialog {
 		if(!SocialManager.instance.IsConnectedToFB()){
 			// Without a Facebook session there is nothing to log out of.
 			NGUITools.SetActive(fbLogoutButton, false);
-		}
+		} else NGUITools.SetActive(fbLogoutButton, true);
 		
 		Yerdy.LogFeatureUse("options");
 	}

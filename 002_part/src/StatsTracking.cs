@@ -225,7 +225,7 @@ public class StatsTracking : MonoBehaviour
 				return ("0-" + rangeDelimits[j]);
 			}
 			
-			if(j == rangeDelimits.Length - 1)
+			if(j == rangeDelimits.Length - 1 && i >= rangeDelimits[j])
 				return (">" + rangeDelimits[rangeDelimits.Length -1] );
 			
 			if(i < rangeDelimits[j])
@@ -248,7 +248,7 @@ public class StatsTracking : MonoBehaviour
 				return 0;
 			}
 			
-			if(j == rangeDelimits.Length - 1)
+			if(j == rangeDelimits.Length - 1 && i >= rangeDelimits[j])
 				return rangeDelimits[rangeDelimits.Length -1] ;
 			
 			if(i < rangeDelimits[j])
@@ -268,7 +268,7 @@ public class StatsTracking : MonoBehaviour
 				return ("0-" + rangeDelimits[j]);
 			}
 			
-			if(j == rangeDelimits.Length - 1)
+			if(j == rangeDelimits.Length - 1 && i >= rangeDelimits[j])
 				return (">" + rangeDelimits[rangeDelimits.Length -1] );
 			
 			if(i < rangeDelimits[j])

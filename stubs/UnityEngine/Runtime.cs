@@ -509,6 +509,9 @@ namespace UnityEngine
 		// ---- reset
 		internal static void Reset()
 		{
+			// Every live behaviour is disabled and destroyed, as on quitting, so handlers on static events come off.
+			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.isOn && !b.destroyed) { b.isOn = false; CallMessage(b, "OnDisable"); }
+			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.awoken && !b.destroyed) CallMessage(b, "OnDestroy");
 			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			foreach (GameObject g in prefabs.Values) g.destroyed = true;
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear(); prefabs.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Amazon GameCircle plugin (GameCircle, GameCircleManager): a local player signs in;
+// Stand-in for Prime31's Amazon GameCircle plugin (GameCircle, GameCircleManager): a local player signs in (not offline);
 // submitted scores are kept per leaderboard and the overlay logs them.
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,8 @@ public static class GameCircle
 
 	public static void init(bool supportsAchievements, bool supportsLeaderboards, bool supportsWhispersync, bool showPopups)
 	{
-		Host.Later(() => GameCircleManager.serviceReadyEvent?.Invoke());
+		bool online = Application.internetReachability != NetworkReachability.NotReachable;
+		Host.Later(() => { if (online) GameCircleManager.serviceReadyEvent?.Invoke(); else GameCircleManager.serviceNotReadyEvent?.Invoke("NETWORK_UNAVAILABLE"); });
 	}
 
 	public static void submitScore(string leaderboardId, long score)

@@ -1,6 +1,7 @@
 // Stand-in for the SessionM SDK (com.ea.mg.sessionm; IAchievementData is global): the session starts a frame
-// after the callback is set; logged actions are recorded in SessionM.loggedActions; a presented activity is
-// shown, then dismissed the next frame (the portal claims the achievements); a test raises achievements.
+// after the callback is set, and the user info says the player is eligible; logged actions are recorded in
+// SessionM.loggedActions; a presented activity is shown, then dismissed the next frame (the portal claims the
+// achievements: the user info changes); a test raises achievements.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,6 +41,7 @@ namespace com.ea.mg.sessionm
 		void NotifyActivityPresented(ISessionM sessionM, ActivityType type);
 		void NotifyActivityDismissed(ISessionM sessionM, ActivityType type);
 		void NotifyUnclaimedAchievementDataUpdated(ISessionM sessionM, IAchievementData achievementData);
+		void NotifyUserInfoChanged(ISessionM sessionM, IDictionary<string, object> info);
 	}
 
 	public class SessionM : ISessionM
@@ -81,7 +83,9 @@ namespace com.ea.mg.sessionm
 			if (state == SessionState.SessionStopped) Host.Later(() =>
 			{
 				state = SessionState.SessionStarted;
-				if (this.callback != null) this.callback.NotifySessionStateChanged(this, state);
+				if (this.callback == null) return;
+				this.callback.NotifySessionStateChanged(this, state);
+				this.callback.NotifyUserInfoChanged(this, new Dictionary<string, object> { { "eligible", true } });
 			});
 		}
 
@@ -120,12 +124,14 @@ namespace com.ea.mg.sessionm
 			presented = type;
 			Host.Later(() =>
 			{
-				if (type == ActivityType.Portal) unclaimed = 0;
 				if (callback != null) callback.NotifyActivityPresented(this, type);
 				Host.Later(() =>
 				{
 					presented = null;
 					if (callback != null) callback.NotifyActivityDismissed(this, type);
+					if (type != ActivityType.Portal || unclaimed == 0) return;
+					unclaimed = 0;
+					if (callback != null) callback.NotifyUserInfoChanged(this, new Dictionary<string, object> { { "unclaimedAchievementCount", 0 } });
 				});
 			});
 		}

@@ -82,11 +82,12 @@ public static class Yerdy
 	public static void SetAndroidPlatform(AndroidPlatform androidPlatform)
 	{
 		platform = androidPlatform;
+		Record("platform " + platform);
 	}
 
 	public static void ConfigureGoogleLVL(string publicKey)
 	{
-		Record("platform " + platform + ", Google LVL key set");
+		Record("Google LVL key set");
 	}
 
 	public static void Init(string publisherKey, params string[] currencies)
