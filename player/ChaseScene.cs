@@ -55,8 +55,8 @@ public static partial class Scenes
 		social.AddComponent<FBScoreManager>();
 		GameObject gaming = Kit.Obj(services, "GamingServices");
 		GamingServicesManager gsm = gaming.AddComponent<GamingServicesManager>();
-		Set(gsm, "googleProvider", gaming.AddComponent<GoogleGamingServices>());
-		Set(gsm, "amazonProvider", gaming.AddComponent<GameCircleGamingServices>());
+		Set(gsm, "googleProvider", Kit.Add<GoogleGamingServices>(gaming, "GooglePlayGames"));
+		Set(gsm, "amazonProvider", Kit.Add<GameCircleGamingServices>(gaming, "GameCircle"));
 		GameObject iap = Kit.Obj(services, "InAppPurchase");
 		InAppPurchase purchase = iap.AddComponent<InAppPurchase>();
 		Set(purchase, "googleProvider", iap.AddComponent<InAppPurchaseGoogle>());
@@ -69,7 +69,7 @@ public static partial class Scenes
 		input.inputField.label = Kit.Add<UILabel>(input.inputField.gameObject, "LevelInputText");
 		Dialog<RubyGiftingPanel>(dialogs, "RubyGiftingPanel");
 		Dialog<FBGiftingPanel>(dialogs, "FBGiftingPanel");
-		Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog").fbButton = Kit.Button(dialogs.transform.Find("WeaponLevelDialog").gameObject, "WeaponShareButton", null, "ShareClicked", "Share");
+		Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog").fbButton = Kit.Button(dialogs.transform.Find("WeaponLevelDialog").gameObject, "WeaponShareButton", dialogs.transform.Find("WeaponLevelDialog").gameObject, "ShareClicked", "Share");
 		OptionsPanel options = Dialog<OptionsPanel>(dialogs, "OptionsPanel");
 		options.fbLogoutButton = Kit.Button(options.gameObject, "LogoutButton", options.gameObject, "Logout", "Logout");
 		PlayerLevelDialog level = Dialog<PlayerLevelDialog>(dialogs, "PlayerLevelDialog");
@@ -93,6 +93,7 @@ public static partial class Scenes
 		GameObject hud = Kit.Root("HUD");
 		Hud(hud, offers);
 		MenuRoot(Kit.Root("Menu"), hud);
+		SocialButtons(social, dialogs, GameObject.Find("Menu"));
 		Kit.Fill();
 		// The double-coins buttons have no description label (MakeEarnCoinsButton runs before they hold a product).
 		foreach (IAPPanel p in Object.FindObjectsOfType<IAPPanel>()) Object.DestroyImmediate(p.doubleCoinsButton.productDescriptionLabel.gameObject);
