@@ -100,6 +100,9 @@ public class ComponentTests
 
 		Host.Send("Menu", "DoPlay", null);
 		Host.RunSeconds(1);
+		// No bear to aim at (bears chase the truck now), so the rock goes for the armoured truck.
+		EnemyManager.instance.pauseBearSpawning = true;
+		foreach (EnemyCharacter bear in EnemyManager.instance.Bears) bear.Kill(GrenadeManager.GrenadeType.None);
 		truck.Appear();
 		Assert.True(Host.Tap("LaunchBombs"));
 		Host.RunFrames(2);

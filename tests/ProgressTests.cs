@@ -199,6 +199,10 @@ public class ProgressTests
 		Assert.Equal("Throw 10 darts", banner.description.text);
 		Host.RunSeconds(3);
 		Assert.Equal("Achiever", banner.description.text);
+		// The portal claims it, so no unclaimed achievement outlives this test (the SessionM stand-in is static).
+		SessionMHandler.Instance.ShowPortal();
+		Host.RunFrames(3);
+		Assert.Equal(0, SessionM.GetInstance().GetUnclaimedAchievementCount());
 		Mission travel = MissionManager.Singleton.ActiveMissions[0];
 		Assert.True(travel.CurAmount >= 700);
 		Truck.instance.TakeDamage(100000);

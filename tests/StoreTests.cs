@@ -9,6 +9,7 @@ public class StoreTests : System.IDisposable
 	static void Menu(string platform = "Google", string data = null)
 	{
 		GamePlatform.app_platform = platform;
+		KeychainPrefs.ExitBatchMode();
 		// Billing listeners of earlier scenes outlive Host.Reset; drop them.
 		foreach (System.Type t in new[] { typeof(GoogleIABManager), typeof(AmazonIAPManager) })
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) f.SetValue(null, null);
