@@ -95,6 +95,8 @@ public static partial class Scenes
 		MenuRoot(Kit.Root("Menu"), hud);
 		SocialButtons(social, dialogs, GameObject.Find("Menu"));
 		Kit.Fill();
+		// The menu's two panels each slide on their own toggle (Fill would make each the other's partner, and a toggle could not close it).
+		foreach (PanelSlider s in Object.FindObjectsOfType<PanelSlider>()) s.syncWith = null;
 		// The double-coins buttons have no description label (MakeEarnCoinsButton runs before they hold a product).
 		foreach (IAPPanel p in Object.FindObjectsOfType<IAPPanel>()) Object.DestroyImmediate(p.doubleCoinsButton.productDescriptionLabel.gameObject);
 	}
@@ -307,8 +309,6 @@ public static partial class Scenes
 			s.slideOutTween = tout;
 			Kit.Button(main, panel.name + "Toggle", panel, "ToggleSlide", i == 0 ? "More" : "Missions");
 		}
-		m.panelSliders[0].syncWith = m.panelSliders[1];
-		m.panelSliders[1].syncWith = m.panelSliders[0];
 
 		GameObject pause = m.pauseMenuRoot = Kit.Obj(root, "PauseMenu");
 		m.pauseGameOverPanel = Kit.Tween<TweenPosition>(pause);

@@ -248,6 +248,11 @@ public class ComponentTests
 		Host.RunSeconds(0.5f);
 		Assert.Equal(-400f, slide.localPosition.y);
 		Assert.Contains("BACK BUTTON - DISMISS MAIN MENU SLIDE PANEL", Host.Logs);
+		Host.Tap("MissionPanelToggle");
+		Host.RunSeconds(0.5f);
+		Host.Tap("MissionPanelToggle");
+		Host.RunSeconds(0.5f);
+		Assert.Equal(-400f, GameObject.Find("MissionPanel").transform.localPosition.y);
 
 		PopupCrate crate = PopupCrate.instance;
 		Host.Send("PopupCrate", "Show", null);

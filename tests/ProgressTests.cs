@@ -120,6 +120,7 @@ public class ProgressTests
 			Host.RunSeconds(1);
 			shown = Host.Show();
 			Assert.Contains("myText: NEXT UNLOCK\nLEVEL 5", shown);
+			Assert.Contains("UnlockNowLabel: 8", shown);
 			Assert.Contains("Mission1Text: Travel 3000m", shown);
 			GiveRubies(8);
 			Host.Tap("UnlockNextButton");

@@ -169,6 +169,7 @@ public class MissionManager : Singleton<MissionManager> {
 		StatsTracking.logEvent("Level Up", "level", DisplayLevel.ToString());
 		Menu.instance.ShowPlayerLevelDialog(DisplayLevel, coins, delegate() {
 			RefreshMissionsNoDelay(displays[0], displays[1], displays[2]);
+			Menu.instance.UpdateNextLevelUnlockPrice();
 		});
 	}
 }

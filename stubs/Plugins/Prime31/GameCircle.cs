@@ -29,6 +29,7 @@ public static class GameCircle
 
 	public static void showLeaderboardsOverlay()
 	{
+		Debug.Log("GameCircle: leaderboards overlay shown");
 		foreach (KeyValuePair<string, long> board in bestScores) Debug.Log("GameCircle leaderboard " + board.Key + ": local player " + board.Value);
 	}
 }
