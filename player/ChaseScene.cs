@@ -95,8 +95,6 @@ public static partial class Scenes
 		MenuRoot(Kit.Root("Menu"), hud);
 		SocialButtons(social, dialogs, GameObject.Find("Menu"));
 		Kit.Fill();
-		// The menu's two panels each slide on their own toggle (Fill would make each the other's partner, and a toggle could not close it).
-		foreach (PanelSlider s in Object.FindObjectsOfType<PanelSlider>()) s.syncWith = null;
 		// The double-coins buttons have no description label (MakeEarnCoinsButton runs before they hold a product).
 		foreach (IAPPanel p in Object.FindObjectsOfType<IAPPanel>()) Object.DestroyImmediate(p.doubleCoinsButton.productDescriptionLabel.gameObject);
 	}

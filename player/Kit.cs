@@ -104,7 +104,8 @@ public static class Kit
 		if (type == typeof(Transform)) return Obj(owner.gameObject, name).transform;
 		if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(2, 2);
 		if (type == typeof(Material)) return new Material((Shader)null);
-		if (!typeof(Component).IsAssignableFrom(type)) return null;
+		// A link to a part of the owner's own kind (a partner panel, say) is the scene's to make.
+		if (!typeof(Component).IsAssignableFrom(type) || type.IsInstanceOfType(owner)) return null;
 		for (Transform p = owner.transform.parent; p != null; p = p.parent)
 		{
 			Component up = p.GetComponent(type);
