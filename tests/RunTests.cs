@@ -134,6 +134,8 @@ public class RunTests
 		Assert.DoesNotContain("PauseTitle: PAUSED", shown);
 		Assert.True(Menu.instance.playButtonDisplay.activeSelf);
 		Assert.True(GameController.instance.isGameOverState);
+		Host.Tap("ToggleMissionsButton");
+		Assert.Contains("progressLabel: " + MissionManager.Singleton.ActiveMissions[0].CurAmount + "/1000", Host.Show());
 	}
 
 	[Fact]
