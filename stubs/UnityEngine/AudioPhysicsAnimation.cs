@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: audio, colliders, rigid bodies and legacy animation.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -86,54 +85,12 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class AnimationClip : Object
-	{
-		public float length = 1f;
-	}
+	public sealed class AnimationClip : Object { }
 
-	public sealed class AnimationState
-	{
-		internal AnimationClip clip;
-		internal bool playing;
-		public string name;
-		public float time, speed = 1f;
-		public float length { get { return clip.length; } }
-	}
-
-	// Legacy animation: a played state advances in scaled time and stops at its clip's end.
+	// Legacy animation: art is not shipped, so Play plays the default clip only if one was set.
 	public class Animation : Behaviour
 	{
-		readonly List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
-
-		public AnimationState this[string name] { get { return states.Find(s => s.name == name); } }
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			states.RemoveAll(s => s.name == newName);
-			states.Add(new AnimationState { name = newName, clip = clip });
-			if (this.clip == null) this.clip = clip;
-		}
-		public bool isPlaying { get { return states.Exists(s => s.playing); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.playing; }
-		public bool Play() { AnimationState st = states.Find(s => s.clip == clip); return st != null && Play(st.name); }
-		public bool Play(string animation)
-		{
-			AnimationState st = this[animation];
-			if (st == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
-			foreach (AnimationState s in states) s.playing = false;
-			st.playing = true;
-			st.time = 0f;
-			return true;
-		}
-		public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.time = 0f; } }
-		internal void Step(float dt)
-		{
-			foreach (AnimationState s in states)
-			{
-				if (!s.playing) continue;
-				s.time += dt * s.speed;
-				if (s.time >= s.length) { s.playing = false; s.time = 0f; }
-			}
-		}
+		public bool Play() { return clip != null; }
 	}
 }

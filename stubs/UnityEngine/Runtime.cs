@@ -324,7 +324,6 @@ namespace UnityEngine
 			Phase("Update");
 			RunInvokes();
 			RunCoroutines(false);
-			foreach (Component c in Live()) if (c is Animation && ((Animation)c).enabled) ((Animation)c).Step(Time.deltaTime);
 			Phase("LateUpdate");
 			GUI.drawn = new List<string>();
 			string click = GUI.click;
