@@ -17,14 +17,12 @@ namespace UnityEngine
 		{
 			get { float now = Time.realtimeSinceStartup; return playStart >= 0f && now >= playStart && (loop || now < playEnd); }
 		}
-		public void Play() { PlayDelayed(0f); }
-		public void PlayDelayed(float delay)
+		public void Play()
 		{
 			if (clip == null) return;
-			playStart = Time.realtimeSinceStartup + delay;
+			playStart = Time.realtimeSinceStartup;
 			playEnd = playStart + clip.length / Mathf.Max(pitch, 0.01f);
 		}
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip == null) return;
@@ -38,7 +36,6 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public class Collider : Component
@@ -55,26 +52,18 @@ namespace UnityEngine
 		internal override float Reach { get { return radius; } }
 	}
 
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+	public enum ForceMode { Force = 0, Impulse = 1 }
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public float mass = 1f;
 		public bool isKinematic, useGravity = true;
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			if (isKinematic) return;
-			float dt = Time.fixedDeltaTime;
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force / mass * dt; break;
-				case ForceMode.Acceleration: velocity += force * dt; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				default: velocity += force; break;
-			}
+			velocity += mode == ForceMode.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
 		}
 		// Integrates gravity and velocity in the fixed step (no collisions are simulated).
 		internal void Step(float dt)

@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public static bool QuitRequested;
 		public static readonly List<string> Logs = new List<string>();
-		public static string resourcesPath;
 
 		public static void Reset(string dataPath = null)
 		{
@@ -23,23 +22,19 @@ namespace UnityEngine
 			Time.scaledTime = Time.unscaledTime = Time.delta = 0f;
 			Time.timeScale = 1f;
 			Random.seed = 0;
-			Input.held.Clear(); Input.down.Clear(); Input.up.Clear(); pendingKeys.Clear();
+			Input.held.Clear(); Input.down.Clear(); pendingKeys.Clear();
 			later.Clear();
 			Logs.Clear();
 			QuitRequested = false;
 			GUI.click = null;
 			GUI.drawn.Clear(); GUI.lastDrawn.Clear();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			Application.loadedLevelName = "";
 			Application.dataDir = dataPath ?? Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
 			PlayerPrefs.Unload();
 			Resources.cache.Clear();
 			Social.Reset();
-			RenderSettings.fog = false;
 			RenderSettings.fogColor = Color.gray;
-			RenderSettings.skybox = null;
 			AudioListener.volume = 1f;
-			AudioListener.pause = false;
 		}
 
 		public static void RegisterScene(string name, Action build)

@@ -9,7 +9,7 @@ namespace UnityEngine
 		public AndroidJavaException(string message) : base(message) { }
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic;
 		internal Type type;
@@ -31,11 +31,7 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { Invoke(obj, BindingFlags.Instance, methodName, args); }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Convert<ReturnType>(Invoke(obj, BindingFlags.Instance, methodName, args)); }
-		public void CallStatic(string methodName, params object[] args) { Invoke(null, BindingFlags.Static, methodName, args); }
-		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Convert<ReturnType>(Invoke(null, BindingFlags.Static, methodName, args)); }
-		public FieldType Get<FieldType>(string fieldName) { return Convert<FieldType>(Read(obj, BindingFlags.Instance, fieldName)); }
 		public FieldType GetStatic<FieldType>(string fieldName) { return Convert<FieldType>(Read(null, BindingFlags.Static, fieldName)); }
-		public void Dispose() { obj = null; }
 
 		static object[] Unwrap(object[] args)
 		{

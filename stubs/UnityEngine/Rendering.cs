@@ -23,9 +23,8 @@ namespace UnityEngine
 	{
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 		public Shader shader { get; set; }
-		public Color color { get; set; }
-		public Material(Shader shader) { this.shader = shader; color = Color.white; }
-		public Material(Material source) { name = source.name; shader = source.shader; color = source.color; textures = new Dictionary<string, Texture>(source.textures); }
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { name = source.name; shader = source.shader; textures = new Dictionary<string, Texture>(source.textures); }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Texture GetTexture(string propertyName) { Texture t; return textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
@@ -35,7 +34,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
 
@@ -144,18 +142,6 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60f, orthographicSize = 5f;
 		public bool orthographic;
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in GameObject.FindGameObjectsWithTag("MainCamera"))
-				{
-					Camera c = go.GetComponent<Camera>();
-					if (c != null && c.enabled) return c;
-				}
-				return null;
-			}
-		}
 		// Half the view's height at distance z, in world units.
 		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 		public Vector3 WorldToViewportPoint(Vector3 p)
@@ -173,8 +159,6 @@ namespace UnityEngine
 
 	public static class RenderSettings
 	{
-		public static bool fog;
 		public static Color fogColor = Color.gray;
-		public static Material skybox;
 	}
 }

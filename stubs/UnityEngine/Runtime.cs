@@ -294,13 +294,10 @@ namespace UnityEngine
 			Time.unscaledTime = Time.frames * Host.Step;
 			Time.delta = Host.Step * Time.timeScale;
 			Time.scaledTime += Time.delta;
-			Input.up.Clear();
-			Input.up.UnionWith(Input.held);
 			Input.held.Clear();
 			Input.down.Clear();
 			Input.held.UnionWith(Host.pendingKeys);
 			Input.down.UnionWith(Host.pendingKeys);
-			Input.up.ExceptWith(Input.held);
 			Host.pendingKeys.Clear();
 			Action[] later = Host.later.ToArray();
 			Host.later.Clear();
@@ -383,7 +380,6 @@ namespace UnityEngine
 			RunDestroys(true);
 			foreach (GameObject g in objects.ToArray())
 				if (!g.destroyed && g.transform.parent == null && !g.keepOnLoad) DestroyNow(g);
-			Application.loadedLevelName = name;
 			Build(name);
 		}
 

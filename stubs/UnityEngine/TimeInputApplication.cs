@@ -31,14 +31,9 @@ namespace UnityEngine
 	// Keys are pressed by the driver (Host.Key); there is no pointer or axis device.
 	public static class Input
 	{
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		public static Vector3 mousePosition;
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static int touchCount { get { return 0; } }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
@@ -50,8 +45,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get; internal set; }
 		public static string persistentDataPath { get { Directory.CreateDirectory(dataDir); return dataDir; } }
-		public static string loadedLevelName { get; internal set; }
-		static Application() { internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; loadedLevelName = ""; }
+		static Application() { internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
 
 		public static void LoadLevel(string name) { Runtime.LoadLevel(name); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Runtime.LoadAdditive(name); }
@@ -69,7 +63,7 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class Screen
@@ -77,7 +71,7 @@ namespace UnityEngine
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 	}
 
 	public static class Debug
@@ -101,8 +95,6 @@ namespace UnityEngine
 		public interface ILocalUser
 		{
 			bool authenticated { get; }
-			string userName { get; }
-			string id { get; }
 			void Authenticate(Action<bool> callback);
 		}
 	}
@@ -113,8 +105,6 @@ namespace UnityEngine
 		class LocalUser : SocialPlatforms.ILocalUser
 		{
 			public bool authenticated { get; set; }
-			public string userName { get { return authenticated ? "Player" : ""; } }
-			public string id { get { return authenticated ? "local-player" : "0"; } }
 			public void Authenticate(Action<bool> callback) { Host.Later(() => { authenticated = true; if (callback != null) callback(true); }); }
 		}
 		static LocalUser user = new LocalUser();
