@@ -69,7 +69,8 @@ public static partial class Scenes
 		input.inputField.label = Kit.Add<UILabel>(input.inputField.gameObject, "LevelInputText");
 		Dialog<RubyGiftingPanel>(dialogs, "RubyGiftingPanel");
 		Dialog<FBGiftingPanel>(dialogs, "FBGiftingPanel");
-		Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog").fbButton = Kit.Button(dialogs.transform.Find("WeaponLevelDialog").gameObject, "WeaponShareButton", dialogs.transform.Find("WeaponLevelDialog").gameObject, "ShareClicked", "Share");
+		WeaponLevelDialog weapon = Dialog<WeaponLevelDialog>(dialogs, "WeaponLevelDialog");
+		weapon.fbButton = Kit.Button(weapon.gameObject, "WeaponShareButton", weapon.gameObject, "ShareClicked", "Share");
 		OptionsPanel options = Dialog<OptionsPanel>(dialogs, "OptionsPanel");
 		options.fbLogoutButton = Kit.Button(options.gameObject, "LogoutButton", options.gameObject, "Logout", "Logout");
 		PlayerLevelDialog level = Dialog<PlayerLevelDialog>(dialogs, "PlayerLevelDialog");

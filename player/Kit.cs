@@ -117,8 +117,7 @@ public static class Kit
 		{
 			if (c != owner && type.IsInstanceOfType(c)) { only = c; count++; }
 		}
-		if (count == 1 && !Makeable(type)) return only;
-		if (!Makeable(type)) return null;
+		if (!Makeable(type)) return count == 1 ? only : null;
 		Type make = concrete.ContainsKey(type) ? concrete[type] : type;
 		return Obj(owner.gameObject, name).AddComponent(make);
 	}
