@@ -9,23 +9,12 @@ public class UIButtonMessage : MonoBehaviour
 {
 	public GameObject target;
 	public string functionName;
-	public bool includeChildren;
 
 	void OnClick()
 	{
 		if (!enabled || string.IsNullOrEmpty(functionName)) return;
 		if (target == null) target = gameObject;
-		if (includeChildren)
-		{
-			foreach (Transform t in target.GetComponentsInChildren<Transform>())
-			{
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-		else
-		{
-			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
+		target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
@@ -49,11 +38,6 @@ public class UICenterOnChild : MonoBehaviour
 	Vector3 mTarget;
 	float mLast;
 	bool mMoving;
-
-	public GameObject centeredObject
-	{
-		get { return mCenteredObject; }
-	}
 
 	public void CenterOnObject(GameObject go)
 	{

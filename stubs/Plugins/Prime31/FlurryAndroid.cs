@@ -5,18 +5,15 @@ using UnityEngine;
 public static class FlurryAndroid
 {
 	public static readonly List<string> events = new List<string>();
-	public static string sessionApiKey;
 
 	public static void onStartSession(string apiKey, bool enableErrorReporting, bool logUseOfAdIds)
 	{
-		sessionApiKey = apiKey;
 		Record("session start");
 	}
 
 	public static void onEndSession()
 	{
 		Record("session end");
-		sessionApiKey = null;
 	}
 
 	public static void logEvent(string eventName, Dictionary<string, string> parameters, bool isTimed)

@@ -1,5 +1,5 @@
 // Stand-in for the Tapjoy plugin (TapjoyPlugin, TapjoyViewType): the offerwall opens and closes; the point
-// balance is 0 unless a test sets tapPoints or calls TestEarnTapPoints; spending takes from it.
+// balance is 0 unless a test sets tapPoints; spending takes from it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,15 +21,9 @@ public class TapjoyPlugin : MonoBehaviour
 	public static Action<int> tapPointsEarned;
 	public static Action<TapjoyViewType> viewClosed;
 
+	// Test hook: points earned on the offerwall.
 	public static int tapPoints;
 	public static readonly List<string> completedActions = new List<string>();
-
-	// Test hook: the player earned points on the offerwall.
-	public static void TestEarnTapPoints(int amount)
-	{
-		tapPoints += amount;
-		Host.Later(() => tapPointsEarned?.Invoke(amount));
-	}
 
 	public static void RequestTapjoyConnect(string appId, string secretKey)
 	{
