@@ -5,14 +5,14 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, BounceIn }
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once, PingPong }
 	public delegate void OnFinished(UITweener tween);
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public float delay;
 	public float duration = 1f;
-	// Loop and PingPong stop after this many wraps or bounces (0 = forever).
+	// PingPong stops after this many bounces (0 = forever).
 	public int iterationsOfLoop;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
@@ -44,20 +44,13 @@ public abstract class UITweener : MonoBehaviour
 		float step = duration > 0f ? delta / duration : 1000f;
 		mFactor += mForward ? step : -step;
 		bool finished = style == Style.Once && (mFactor > 1f || mFactor < 0f);
-		if (style != Style.Once && (mFactor > 1f || mFactor < 0f))
+		if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
 		{
-			if (style == Style.Loop)
-			{
-				mFactor -= Mathf.Floor(mFactor);
-			}
-			else
-			{
-				mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-				mForward = !mForward;
-			}
+			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
+			mForward = !mForward;
 			if (iterationsOfLoop > 0 && ++mIterations >= iterationsOfLoop)
 			{
-				mFactor = style == Style.Loop || mForward ? 0f : 1f;
+				mFactor = mForward ? 0f : 1f;
 				finished = true;
 			}
 		}
@@ -79,17 +72,9 @@ public abstract class UITweener : MonoBehaviour
 	void Sample(float factor)
 	{
 		float val = Mathf.Clamp01(factor);
-		if (method == Method.BounceIn) val = BounceLogic(val);
+		// BounceIn: reaches the end a sixth of the way in, then bounces back from it thrice, lower each time.
+		if (method == Method.BounceIn) val = 1f - Mathf.Abs(Mathf.Cos(val * 3f * Mathf.PI)) * (1f - val) * (1f - val);
 		OnUpdate(val);
-	}
-
-	static float BounceLogic(float val)
-	{
-		if (val < 0.363636f) return 7.5685f * val * val;
-		if (val < 0.727272f) { val -= 0.545454f; return 7.5625f * val * val + 0.75f; }
-		if (val < 0.90909f) { val -= 0.818181f; return 7.5625f * val * val + 0.9375f; }
-		val -= 0.9545454f;
-		return 7.5625f * val * val + 0.984375f;
 	}
 
 	protected abstract void OnUpdate(float factor);
@@ -108,22 +93,6 @@ public abstract class UITweener : MonoBehaviour
 		Sample(mFactor);
 	}
 
-	public static T Begin<T>(GameObject go, float duration) where T : UITweener
-	{
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.duration = duration;
-		comp.mFactor = 0f;
-		comp.mForward = true;
-		comp.style = Style.Once;
-		comp.iterationsOfLoop = 0;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
-		comp.onFinished = null;
-		comp.enabled = true;
-		return comp;
-	}
 }
 
 public class TweenPosition : UITweener
@@ -133,14 +102,6 @@ public class TweenPosition : UITweener
 	protected override void OnUpdate(float factor)
 	{
 		transform.localPosition = from * (1f - factor) + to * factor;
-	}
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.from = go.transform.localPosition;
-		comp.to = pos;
-		return comp;
 	}
 }
 
@@ -160,9 +121,13 @@ public class TweenScale : UITweener
 
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
+		TweenScale comp = go.GetComponent<TweenScale>();
+		if (comp == null) comp = go.AddComponent<TweenScale>();
 		comp.from = go.transform.localScale;
 		comp.to = scale;
+		comp.duration = duration;
+		comp.Play(true);
+		comp.Reset();
 		return comp;
 	}
 }
