@@ -80,8 +80,7 @@ namespace Prime31
 			foreach (KeyValuePair<string, string> o in options) args.Add(o.Key + "=" + o.Value);
 			requests.Add("dialog " + dialogType + " " + string.Join("&", args.ToArray()));
 			ids++;
-			string url = "fbconnect://success?" + (dialogType == "apprequests" ? "request=" : "post_id=") + ids;
-			if (dialogType == "apprequests" && options.ContainsKey("to")) url += "&to=" + options["to"];
+			string url = dialogType + "/" + ids;
 			Host.Later(() => FacebookManager.dialogCompletedWithUrlEvent?.Invoke(url));
 		}
 
