@@ -4,16 +4,13 @@ using UnityEngine;
 
 public class MegaShapeLoft : MonoBehaviour
 {
-	// The path layer; the shape on this object when unset.
-	public MegaShape path;
 	public float width = 1f;
 	const int stepsPerSegment = 4;
 
-	// Samples each bezier segment of the path and builds a strip, width across z, into this object's mesh.
+	// Samples each bezier segment of this object's shape and builds a strip, width across z, into this object's mesh.
 	public void BuildMeshFromLayersNew()
 	{
-		MegaShape shape = path != null ? path : GetComponent<MegaShape>();
-		List<MegaKnot> knots = shape.splines[0].knots;
+		List<MegaKnot> knots = GetComponent<MegaShape>().splines[0].knots;
 		List<Vector3> verts = new List<Vector3>();
 		List<Vector2> uvs = new List<Vector2>();
 		List<int> tris = new List<int>();
