@@ -59,7 +59,6 @@ public static class Yerdy
 	public static readonly List<string> events = new List<string>();
 	static readonly Dictionary<string, Message> messages = new Dictionary<string, Message>();
 	static LogLevel logLevel = LogLevel.ERROR;
-	static AndroidPlatform platform;
 	static YerdySession session;
 
 	// Test hook: a pull message becomes available at the placement.
@@ -81,8 +80,7 @@ public static class Yerdy
 
 	public static void SetAndroidPlatform(AndroidPlatform androidPlatform)
 	{
-		platform = androidPlatform;
-		Record("platform " + platform);
+		Record("platform " + androidPlatform);
 	}
 
 	public static void ConfigureGoogleLVL(string publicKey)
