@@ -73,7 +73,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		float val = Mathf.Clamp01(factor);
 		// BounceIn: reaches the end a sixth of the way in, then bounces back from it thrice, lower each time.
-		if (method == Method.BounceIn) val = 1f - Mathf.Abs(Mathf.Cos(val * 3f * Mathf.PI)) * (1f - val) * (1f - val);
+		if (method == Method.BounceIn) val = 1f - Mathf.Abs((float)System.Math.Cos(val * 3f * Mathf.PI)) * (1f - val) * (1f - val);
 		OnUpdate(val);
 	}
 
