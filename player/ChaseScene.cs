@@ -285,8 +285,6 @@ public static partial class Scenes
 		m.startButtonSpin = start.AddComponent<SlowingSpin>();
 		m.startButtonSpin.receiver = root;
 		m.startButtonTween = Kit.Tween<TweenPosition>(start);
-		m.title = Kit.Add<UILabel>(main, "Title");
-		m.title.text = "Truck vs Bears";
 		GameObject buyCoins = Kit.Button(main, "BuyCoinsButton", root, "CoinsClicked");
 		m.buyCoinsLabel = m.buyCoinsButtonLabel = Kit.Add<UILabel>(buyCoins, "BuyCoinsLabel");
 		m.buyCoinsLabel.text = "Buy Coins";

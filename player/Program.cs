@@ -1,7 +1,6 @@
 // The start: plays the game's scenes on the engine stand-in and reads a player's commands from standard input.
 using System;
 using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -17,23 +16,21 @@ public static class Program
 		}
 		Scenes.Start(scene, data);
 		string line;
-		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
-		{
-			if (!Run(line.Trim())) break;
-		}
+		while (!Host.QuitRequested && (line = Console.ReadLine()) != null) Run(line.Trim());
+		Application.Quit();
 		return 0;
 	}
 
-	// One command of the start's language; false ends the session.
-	public static bool Run(string line)
+	// One command of the start's language; quit quits the app as the player does.
+	public static void Run(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
-		if (w.Length == 0) return true;
+		if (w.Length == 0) return;
 		switch (w[0])
 		{
-			case "quit": return false;
+			case "quit": Application.Quit(); break;
 			case "tap": if (!Host.Tap(Rest(line))) Console.WriteLine("no active object named " + Rest(line)); Host.RunFrames(2); break;
-			case "send": Send(w[1], w[2], w.Length > 3 ? w[3] : null); Host.RunFrames(2); break;
+			case "send": Host.Send(w[1], w[2], w.Length > 3 ? w[3] : null); Host.RunFrames(2); break;
 			case "key": Hold((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true), w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 0f); break;
 			case "wait": Host.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
 			case "pause": Host.PauseApp(); Host.RunFrames(2); break;
@@ -44,24 +41,6 @@ public static class Program
 			case "show": foreach (string s in Host.Show()) Console.WriteLine("| " + s); break;
 			default: Console.WriteLine("unknown command: " + w[0]); break;
 		}
-		return true;
-	}
-
-	// A native plugin's UnitySendMessage passes text; a number or enum name goes to a method that takes one, as the game's callers pass it.
-	static void Send(string name, string method, string arg)
-	{
-		GameObject go = GameObject.Find(name);
-		if (go != null && arg != null)
-			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
-				foreach (MethodInfo m in b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-				{
-					Type t = m.Name == method && m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
-					if (t == typeof(string)) break;
-					if (t == null) continue;
-					try { go.SendMessage(method, t.IsEnum ? Enum.Parse(t, arg) : Convert.ChangeType(arg, t, CultureInfo.InvariantCulture)); return; }
-					catch (Exception) { }	// not a value of that type: sent as text
-				}
-		Host.Send(name, method, arg);
 	}
 
 	// Holds the key for the next frame, or for that many seconds, then lets go.

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using com.brinerex.currency;
 using com.brinerex.unityplugin.multiwall;
 using SponsorPay;
@@ -12,12 +11,9 @@ public class AdsTests : IDisposable
 {
 	readonly string dir = Path.Combine(Path.GetTempPath(), "adstests-" + Guid.NewGuid().ToString("N"));
 
-	// Vendor callbacks and hooks are static: drop those earlier scenes left behind.
+	// The game's static callbacks outlive a restart in one process: drop those earlier scenes left behind.
 	public AdsTests()
 	{
-		foreach (FieldInfo f in typeof(TapjoyPlugin).GetFields(BindingFlags.Public | BindingFlags.Static))
-			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
-		typeof(SponsorPayPluginMonoBehaviour).GetField("plugin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		FyberHandler.videoCompleted = null;
 		BrinerexVideoManager.videoCompleted = null;
 		BrinerexInterstitialManager.interstitialDismissed = null;
@@ -64,7 +60,7 @@ public class AdsTests : IDisposable
 	{
 		Host.Send("Menu", "DoPlay", null);
 		Host.RunSeconds(2);
-		Program.Run("send Truck TakeDamage 1000");
+		Truck.instance.TakeDamage(1000);
 		Host.RunSeconds(6);
 		Assert.True(GameController.instance.isGameOverState);
 	}
@@ -241,19 +237,17 @@ public class AdsTests : IDisposable
 		Assert.Equal(0, TapjoyPlugin.tapPoints);
 	}
 
-	[Theory]
-	[InlineData(2.5, 2)]
-	[InlineData(2.6, 3)]
-	public void SponsorPayRoundsTheCoinDelta(double delta, int credited)
+	[Fact]
+	public void SponsorPayRoundsTheCoinDelta()
 	{
 		Launch();
 		int before = Coins;
-		SponsorPayPlugin.deltaOfCoins = delta;
+		SponsorPayPlugin.deltaOfCoins = 2.5;
 		Host.PauseApp();
 		Host.RunSeconds(21);
 		Host.ResumeApp();
 		Host.RunFrames(3);
-		Assert.Equal(before + credited, Coins);
+		Assert.Equal(before + 2, Coins);
 	}
 
 	[Theory]

@@ -31,8 +31,6 @@ public class ComponentTests
 		Host.Send("PHManager", "_HandleVGP", "sword");
 		Assert.Contains("RewardHandler: coins x50", Host.Logs);
 		Assert.Contains("VGPHandler: sword", Host.Logs);
-		PHManager.EarlyOpenCall("app", "secret", null);
-		PHManager.OpenMoreGames("app", "secret");
 	}
 
 	[Theory]

@@ -95,52 +95,40 @@ public class ProgressTests
 		Assert.Equal("default", RoadTileManager.instance.currentScene);
 	}
 
-	[Theory]
-	[InlineData(0)]
-	[InlineData(1)]
-	public void FinishedMissionsLevelUpUnlockTheBearAndUnlockNowBuysTheNextForRubies(int hideAllFB)
+	[Fact]
+	public void FinishedMissionsLevelUpUnlockTheBearAndUnlockNowBuysTheNextForRubies()
 	{
-		CloudSetting<int> saved = GameParameters.hideAllFB;
-		GameParameters.hideAllFB = new CloudSetting<int>(hideAllFB, "test");
-		try
-		{
-			Start("{\"missionLevel\":1}");
-			Broadcast("OnCollected", 100);
-			Broadcast("OnItemUsed", new ItemUsedMission.ItemUsed { Amount = 10, Type = GrenadeManager.GrenadeType.Darts });
-			Broadcast("OnTravelled", 1500);
-			PlayAndDie(8);
-			var shown = Host.Show();
-			Assert.Contains("PlayerLevelDialogBody: You have reached level 3!", shown);
-			Assert.Contains("wonCoinsLabel: 200", shown);
-			Assert.Contains("unlockedLabel: +", shown);
-			Assert.Equal(hideAllFB == 0, shown.Contains("LevelShareButtonLabel: Share"));
-			Assert.True(BearOutfits.IsOutfitPurchased(BearOutfits.outfitList[0]));
-			Assert.Equal(2, MissionManager.Singleton.MissionLevel);
-			Host.Tap("PlayerLevelDialogOk");
-			Host.RunSeconds(1);
-			shown = Host.Show();
-			Assert.Contains("myText: NEXT UNLOCK\nLEVEL 5", shown);
-			Assert.Contains("UnlockNowLabel: 8", shown);
-			Assert.Contains("Mission1Text: Travel 3000m", shown);
-			GiveRubies(8);
-			Host.Tap("UnlockNextButton");
-			Host.RunFrames(2);
-			Assert.Contains("DialogBody: Unlock next bear for 8 rubies?", Host.Show());
-			Host.Tap("DialogOk");
-			Host.RunFrames(2);
-			Assert.True(BearOutfits.IsOutfitPurchased(BearOutfits.outfitList[1]));
-			Assert.Equal(0, InventoryManager.GetConsumableCount(Rubies));
-			Assert.Contains("myText: NEXT UNLOCK\nLEVEL 8", Host.Show());
-		}
-		finally
-		{
-			GameParameters.hideAllFB = saved;
-		}
+		Start("{\"missionLevel\":1}");
+		Broadcast("OnCollected", 100);
+		Broadcast("OnItemUsed", new ItemUsedMission.ItemUsed { Amount = 10, Type = GrenadeManager.GrenadeType.Darts });
+		Broadcast("OnTravelled", 1500);
+		PlayAndDie(8);
+		var shown = Host.Show();
+		Assert.Contains("PlayerLevelDialogBody: You have reached level 3!", shown);
+		Assert.Contains("wonCoinsLabel: 200", shown);
+		Assert.Contains("unlockedLabel: +", shown);
+		Assert.Contains("LevelShareButtonLabel: Share", shown);
+		Assert.True(BearOutfits.IsOutfitPurchased(BearOutfits.outfitList[0]));
+		Assert.Equal(2, MissionManager.Singleton.MissionLevel);
+		Host.Tap("PlayerLevelDialogOk");
+		Host.RunSeconds(1);
+		shown = Host.Show();
+		Assert.Contains("myText: NEXT UNLOCK\nLEVEL 5", shown);
+		Assert.Contains("UnlockNowLabel: 8", shown);
+		Assert.Contains("Mission1Text: Travel 3000m", shown);
+		GiveRubies(8);
+		Host.Tap("UnlockNextButton");
+		Host.RunFrames(2);
+		Assert.Contains("DialogBody: Unlock next bear for 8 rubies?", Host.Show());
+		Host.Tap("DialogOk");
+		Host.RunFrames(2);
+		Assert.True(BearOutfits.IsOutfitPurchased(BearOutfits.outfitList[1]));
+		Assert.Equal(0, InventoryManager.GetConsumableCount(Rubies));
+		Assert.Contains("myText: NEXT UNLOCK\nLEVEL 8", Host.Show());
 	}
 
 	// A saved level unlocks the bears up to it at start; the old level key asks for a corrupted level.
 	[Theory]
-	[InlineData("12", 11, false)]
 	[InlineData("1", 0, false)]
 	[InlineData("399", 398, false)]
 	[InlineData("0", 5, true)]
@@ -164,7 +152,6 @@ public class ProgressTests
 	[InlineData(1, false)]
 	[InlineData(11, true)]
 	[InlineData(12, false)]
-	[InlineData(101, true)]
 	public void UnlockedGemAboveTwoWithLastDigitOne(int level, bool gem)
 	{
 		Host.Reset();

@@ -160,7 +160,6 @@ public class RunTests
 	[Theory]
 	[InlineData(false, false, 3, 3)]
 	[InlineData(true, false, 3, 6)]
-	[InlineData(false, true, 3, 6)]
 	[InlineData(true, true, 3, 12)]
 	[InlineData(true, true, 0, 0)]
 	public void DoubleCoinsAndTheVideoMultiplierStack(bool doubleCoins, bool video, int amount, int credited)

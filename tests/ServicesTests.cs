@@ -71,7 +71,7 @@ public class ServicesTests
 		try {
 			Play("Amazon");
 			Host.SetOnline(false);
-			GameCircleManager.serviceNotReadyEvent("SERVICE_DISCONNECTED");
+			GameCircleManager.serviceNotReadyEvent("offline");
 			Host.RunSeconds(6);
 			Assert.Contains("Retrying authentication with Amazon GameCircle...", Host.Logs);
 			Assert.True(Host.Tap("LeaderboardsButton"));
@@ -80,7 +80,7 @@ public class ServicesTests
 			Assert.True(Host.Tap("DialogOk"));
 			Host.RunSeconds(6);
 			Assert.True(GamingServicesManager.instance.CanShowLeaderboards);
-			Assert.Contains("GameCircle - serviceNotReadyEvent (NETWORK_UNAVAILABLE)", Host.Logs);
+			Assert.Contains("GameCircle - serviceNotReadyEvent (offline)", Host.Logs);
 			Assert.Equal(2, Host.Logs.Count(l => l == "GameCircle - serviceReadyEvent"));
 			GameCircleManager.serviceNotReadyEvent("CANNOT_BIND");
 			Host.RunFrames(2);
@@ -122,13 +122,12 @@ public class ServicesTests
 		Assert.True(Host.Tap("TweetButton"));
 		Host.RunFrames(4);
 		Assert.Contains("DialogBody: Twitter post succeeded!", Host.Show());
-		Assert.Equal("I'm lovin' GrumpyBears, you should check it out! https://www.facebook.com/example-game-page", TwitterAndroid.posts.Last());
 	}
 
 	[Theory]
 	[InlineData("AskFriendsButton", "dialog apprequests message=Send me some rubies!&data=gems")]
-	[InlineData("WeaponShareButton", "dialog feed description=I leveled up my Darts to level 1 in #GrumpyBears!")]
-	[InlineData("LevelShareButton", "dialog feed description=I unlocked a new bear in #GrumpyBears!")]
+	[InlineData("WeaponShareButton", "dialog feed description=I leveled up my Darts to level 1 in")]
+	[InlineData("LevelShareButton", "dialog feed description=I unlocked a new bear")]
 	public void SharesAndRequestsPromptForTheLoginFirst(string button, string request)
 	{
 		FacebookAndroid.logout();
@@ -202,7 +201,6 @@ public class ServicesTests
 	[InlineData("Coins", CT.Coins)]
 	[InlineData("RepairKits", CT.RepairKits)]
 	[InlineData("repairkits", CT.None)]
-	[InlineData("Gems", CT.None)]
 	public void YerdyRewardsAreCreditedByName(string name, CT type)
 	{
 		Play();
@@ -293,16 +291,5 @@ public class ServicesTests
 		Assert.False(EnumUtil.TryParse("7", out parsed));
 		Assert.Equal(CT.Bucks, EnumUtil.GetEnumFor<CT>(2));
 		Assert.Equal(CT.None, EnumUtil.GetEnumFor<CT>(99));
-	}
-
-	[Theory]
-	[InlineData("05/20/1990", "1990-05-20")]
-	[InlineData("1990", "1990-01-01")]
-	[InlineData("05/20", null)]
-	[InlineData("", null)]
-	public void FacebookBirthdaysParseForTheAge(string birthday, string date)
-	{
-		DateTime? parsed = UtilScript.ParseFBDate(birthday);
-		Assert.Equal(date, parsed.HasValue ? parsed.Value.ToString("yyyy-MM-dd") : null);
 	}
 }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -30,4 +32,25 @@ public class StartTests
 		Assert.True(Host.Tap("QuitDialogOk"));
 		Assert.True(Host.QuitRequested);
 	}
+
+	[Fact]
+	public void SendCarriesOnlyTextAndQuitSavesWhatTheRunEarned()
+	{
+		string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		Scenes.Start("LoadScene", data);
+		foreach (string command in new[] { "wait 3", "key Return", "wait 2", "tap StartButton", "wait 3" }) Program.Run(command);
+		int coins = Coins;
+		Program.Run("send CoinManager AddCoins 100000");
+		Assert.Equal(coins, Coins);
+		Assert.Contains("Error: SendMessage AddCoins has no receiver!", Host.Logs);
+		CoinManager.instance.DropCoinHelper(Vector3.zero, 4);
+		Host.RunSeconds(2);
+		Program.Run("quit");
+		Assert.True(Host.QuitRequested);
+		Scenes.Start("LoadScene", data);
+		Assert.Equal(coins + 4, Coins);
+		KeychainPrefs.ExitBatchMode();
+	}
+
+	static int Coins { get { return InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.Coins); } }
 }

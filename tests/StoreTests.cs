@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -10,9 +9,6 @@ public class StoreTests : System.IDisposable
 	{
 		GamePlatform.app_platform = platform;
 		KeychainPrefs.ExitBatchMode();
-		// Billing listeners of earlier scenes outlive Host.Reset; drop them.
-		foreach (System.Type t in new[] { typeof(GoogleIABManager), typeof(AmazonIAPManager) })
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) f.SetValue(null, null);
 		Scenes.Start("LoadScene", data);
 		Host.RunSeconds(3);
 		Host.Key(KeyCode.Return);
@@ -27,7 +23,7 @@ public class StoreTests : System.IDisposable
 		GoogleIAB.testPays = AmazonIAP.testPays = false;
 		GoogleIAB.testSkus.Clear();
 		AmazonIAP.testEntitled.Clear();
-		((List<GooglePurchase>)typeof(GoogleIAB).GetField("owned", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		GoogleIAB.owned.Clear();
 	}
 
 	[Fact]

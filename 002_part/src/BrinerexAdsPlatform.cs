@@ -6,10 +6,5 @@ namespace BrinerexAds
 	public static class BrinerexAdsPlatform
 	{
 		public static Platform currentPlatform = Platform.GOOGLE;
-
-		public static string getAppVersion()
-		{
-			return GameConstants.versionNumber;
-		}
 	}
 }

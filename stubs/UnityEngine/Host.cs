@@ -13,6 +13,8 @@ namespace UnityEngine
 		static readonly List<Func<IEnumerable<string>>> reporters = new List<Func<IEnumerable<string>>>();
 
 		public static bool QuitRequested;
+		// Raised by Reset: the app starts again as a new process, so the native plugins' stand-ins drop their listeners.
+		public static event Action Relaunched;
 		public static readonly List<string> Logs = new List<string>();
 
 		public static void Reset(string dataPath = null)
@@ -22,7 +24,7 @@ namespace UnityEngine
 			Time.scaledTime = Time.unscaledTime = Time.delta = 0f;
 			Time.timeScale = 1f;
 			Random.seed = 0;
-			Input.held.Clear(); Input.down.Clear(); pendingKeys.Clear();
+			Input.held.Clear(); pendingKeys.Clear();
 			later.Clear();
 			Logs.Clear();
 			QuitRequested = false;
@@ -35,6 +37,7 @@ namespace UnityEngine
 			Social.Reset();
 			RenderSettings.fogColor = Color.gray;
 			AudioListener.volume = 1f;
+			Relaunched?.Invoke();
 		}
 
 		public static void RegisterScene(string name, Action build)

@@ -295,9 +295,7 @@ namespace UnityEngine
 			Time.delta = Host.Step * Time.timeScale;
 			Time.scaledTime += Time.delta;
 			Input.held.Clear();
-			Input.down.Clear();
 			Input.held.UnionWith(Host.pendingKeys);
-			Input.down.UnionWith(Host.pendingKeys);
 			Host.pendingKeys.Clear();
 			Action[] later = Host.later.ToArray();
 			Host.later.Clear();

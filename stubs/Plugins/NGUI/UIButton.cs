@@ -26,46 +26,42 @@ public class UIButtonKeys : MonoBehaviour
 	}
 }
 
-// Springs the nearest UIPanel above so that the chosen child sits at the panel's rest origin.
+// Slides the nearest UIPanel above, in a quarter second of unscaled time, until the chosen child sits at the
+// panel's rest origin, then reports the child.
 public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback(GameObject centeredObject);
 
 	public OnCenterCallback onCenterFinished;
-	const float springStrength = 8f;
-	GameObject mCenteredObject;
-	Transform mPanel;
-	Vector3 mTarget;
-	float mLast;
-	bool mMoving;
+	const float slideSeconds = 0.25f;
+	GameObject chosen;
+	Transform panel;
+	Vector3 from, to;
+	float slideStart;
 
 	public void CenterOnObject(GameObject go)
 	{
-		mPanel = transform;
-		while (mPanel.GetComponent<UIPanel>() == null && mPanel.parent != null) mPanel = mPanel.parent;
+		panel = transform;
+		while (panel.GetComponent<UIPanel>() == null && panel.parent != null) panel = panel.parent;
 		Vector3 offset = Vector3.zero;
-		for (Transform t = go.transform; t != mPanel && t != null; t = t.parent)
+		for (Transform t = go.transform; t != panel && t != null; t = t.parent)
 		{
 			offset = t.localPosition + Vector3.Scale(t.localScale, offset);
 		}
-		mTarget = -Vector3.Scale(mPanel.localScale, offset);
-		mCenteredObject = go;
-		mLast = Time.realtimeSinceStartup;
-		mMoving = true;
+		from = panel.localPosition;
+		to = -Vector3.Scale(panel.localScale, offset);
+		chosen = go;
+		slideStart = Time.realtimeSinceStartup;
 	}
 
 	void Update()
 	{
-		if (!mMoving) return;
-		float delta = Time.realtimeSinceStartup - mLast;
-		mLast = Time.realtimeSinceStartup;
-		Vector3 p = Vector3.Lerp(mPanel.localPosition, mTarget, 1f - Mathf.Exp(-springStrength * delta));
-		if ((p - mTarget).magnitude < 1f)
-		{
-			p = mTarget;
-			mMoving = false;
-		}
-		mPanel.localPosition = p;
-		if (!mMoving && onCenterFinished != null) onCenterFinished(mCenteredObject);
+		if (chosen == null) return;
+		float f = Mathf.Clamp01((Time.realtimeSinceStartup - slideStart) / slideSeconds);
+		panel.localPosition = Vector3.Lerp(from, to, f);
+		if (f < 1f) return;
+		GameObject centered = chosen;
+		chosen = null;
+		if (onCenterFinished != null) onCenterFinished(centered);
 	}
 }

@@ -18,49 +18,43 @@ public abstract class UITweener : MonoBehaviour
 	public string callWhenFinished;
 	public OnFinished onFinished;
 
-	bool mStarted;
-	float mStartTime, mLast, mFactor;
-	int mIterations;
-	// Direction of play: forward or back.
-	bool mForward = true;
+	// How far the tween stands between its from-value (0) and its to-value (1).
+	float progress;
+	// When the delay is over: set on the first frame, and again on the first after a Reset.
+	float? movesAt;
+	float lastFrame;
+	int bounces;
+	bool forward = true;
 
 	void OnEnable()
 	{
-		mLast = Time.realtimeSinceStartup;
+		lastFrame = Time.realtimeSinceStartup;
 	}
 
 	void Update()
 	{
-		float time = Time.realtimeSinceStartup;
-		float delta = time - mLast;
-		mLast = time;
-		if (!mStarted)
+		float now = Time.realtimeSinceStartup, elapsed = now - lastFrame;
+		lastFrame = now;
+		if (movesAt == null)
 		{
-			mStarted = true;
-			mIterations = 0;
-			mStartTime = time + delay;
+			movesAt = now + delay;
+			bounces = 0;
 		}
-		if (time < mStartTime) return;
-		float step = duration > 0f ? delta / duration : 1000f;
-		mFactor += mForward ? step : -step;
-		bool finished = style == Style.Once && (mFactor > 1f || mFactor < 0f);
-		if (style == Style.PingPong && (mFactor > 1f || mFactor < 0f))
+		if (now < movesAt) return;
+		progress += (forward ? 1f : -1f) * (duration > 0f ? elapsed / duration : 2f);
+		bool past = progress > 1f || progress < 0f, done = past && style == Style.Once;
+		if (past && style == Style.PingPong)
 		{
-			mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-			mForward = !mForward;
-			if (iterationsOfLoop > 0 && ++mIterations >= iterationsOfLoop)
-			{
-				mFactor = mForward ? 0f : 1f;
-				finished = true;
-			}
+			// Turns at the end it went past, carrying the overshoot back.
+			progress = progress > 1f ? 2f - progress : -progress;
+			forward = !forward;
+			bounces++;
+			done = iterationsOfLoop > 0 && bounces >= iterationsOfLoop;
+			if (done) progress = forward ? 0f : 1f;
 		}
-		if (!finished)
-		{
-			Sample(mFactor);
-			return;
-		}
-		mFactor = Mathf.Clamp01(mFactor);
-		Sample(mFactor);
+		if (done) progress = Mathf.Clamp01(progress);
+		Sample(progress);
+		if (!done) return;
 		enabled = false;
 		if (onFinished != null) onFinished(this);
 		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
@@ -81,18 +75,17 @@ public abstract class UITweener : MonoBehaviour
 
 	public void Play(bool forward)
 	{
-		mForward = forward;
+		this.forward = forward;
 		enabled = true;
 	}
 
-	// Back to the start of the current direction; the delay applies again.
+	// Puts the tween where its current direction starts, and waits out the delay again on the next play.
 	public void Reset()
 	{
-		mStarted = false;
-		mFactor = mForward ? 0f : 1f;
-		Sample(mFactor);
+		movesAt = null;
+		progress = forward ? 0f : 1f;
+		Sample(progress);
 	}
-
 }
 
 public class TweenPosition : UITweener

@@ -109,12 +109,9 @@ public class UITexture : UIWidget
 
 public class UIPanel : MonoBehaviour
 {
-	public UIWidget[] widgets = new UIWidget[0];
-
-	// Gathers the widgets the panel draws again, as NGUI rebuilds its draw calls.
+	// NGUI rebuilds the panel's draw calls; nothing is drawn here.
 	public void Refresh()
 	{
-		widgets = GetComponentsInChildren<UIWidget>();
 	}
 }
 

@@ -40,6 +40,19 @@ public static class AmazonIAPManager
 	public static Action<AmazonReceipt> purchaseSuccessfulEvent;
 	public static Action<List<string>, List<AmazonReceipt>> purchaseUpdatesRequestSuccessfulEvent;
 	public static Action purchaseUpdatesRequestFailedEvent;
+
+	static AmazonIAPManager()
+	{
+		Host.Relaunched += () =>
+		{
+			sdkAvailable = null;
+			onGetUserIdResponseEvent = purchaseFailedEvent = null;
+			itemDataRequestFailedEvent = purchaseUpdatesRequestFailedEvent = null;
+			itemDataRequestFinishedEvent = null;
+			purchaseSuccessfulEvent = null;
+			purchaseUpdatesRequestSuccessfulEvent = null;
+		};
+	}
 }
 
 public static class AmazonIAP

@@ -6,11 +6,9 @@ namespace Prime31
 {
 	public static class HomeMadeEtcetera
 	{
-		public static bool activityViewShowing;
-
+		// The device's activity spinner: none is drawn here, so there is nothing to hide.
 		public static void hideActivityView()
 		{
-			activityViewShowing = false;
 		}
 	}
 

@@ -17,7 +17,7 @@ public static class GameCircle
 	public static void init(bool supportsAchievements, bool supportsLeaderboards, bool supportsWhispersync, bool showPopups)
 	{
 		bool online = Application.internetReachability != NetworkReachability.NotReachable;
-		Host.Later(() => { if (online) GameCircleManager.serviceReadyEvent?.Invoke(); else GameCircleManager.serviceNotReadyEvent?.Invoke("NETWORK_UNAVAILABLE"); });
+		Host.Later(() => { if (online) GameCircleManager.serviceReadyEvent?.Invoke(); else GameCircleManager.serviceNotReadyEvent?.Invoke("offline"); });
 	}
 
 	public static void submitScore(string leaderboardId, long score)

@@ -28,19 +28,32 @@ public static class GoogleIABManager
 	public static Action<string> queryInventoryFailedEvent;
 	public static Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static Action<string> consumePurchaseFailedEvent;
+
+	static GoogleIABManager()
+	{
+		Host.Relaunched += () =>
+		{
+			billingSupportedEvent = null;
+			billingNotSupportedEvent = purchaseFailedEvent = queryInventoryFailedEvent = consumePurchaseFailedEvent = null;
+			purchaseCompleteAwaitingVerificationEvent = null;
+			purchaseSucceededEvent = consumePurchaseSucceededEvent = null;
+			queryInventorySucceededEvent = null;
+		};
+	}
 }
 
 public static class GoogleIAB
 {
-	// Test hooks, set by tests only: testPays makes purchases pay; testSkus are the products the store lists.
+	// Test hooks, set by tests only: testPays makes purchases pay; testSkus are the products the store lists;
+	// owned are the account's purchases not yet consumed (kept through a restart of the app, as the store keeps them).
 	public static bool testPays;
 	public static List<GoogleSkuInfo> testSkus = new List<GoogleSkuInfo>();
+	public static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
 
 	public static bool consumingSomething;
 	static bool bound;
 	static bool autoVerify;
 	static int orders;
-	static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
 
 	public static void init(string publicKey)
 	{

@@ -114,6 +114,11 @@ public class SponsorPayPluginMonoBehaviour : MonoBehaviour
 {
 	static SponsorPay.SponsorPayPlugin plugin;
 
+	static SponsorPayPluginMonoBehaviour()
+	{
+		Host.Relaunched += () => plugin = null;
+	}
+
 	public static SponsorPay.SponsorPayPlugin PluginInstance
 	{
 		get { return plugin ?? (plugin = new SponsorPay.SponsorPayPlugin()); }

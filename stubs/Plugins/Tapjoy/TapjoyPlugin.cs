@@ -1,7 +1,6 @@
 // Stand-in for the Tapjoy plugin (TapjoyPlugin, TapjoyViewType): the offerwall opens and closes; the point
 // balance is 0 unless a test sets tapPoints; spending takes from it.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public enum TapjoyViewType
@@ -21,9 +20,18 @@ public class TapjoyPlugin : MonoBehaviour
 	public static Action<int> tapPointsEarned;
 	public static Action<TapjoyViewType> viewClosed;
 
+	static TapjoyPlugin()
+	{
+		Host.Relaunched += () =>
+		{
+			connectCallSucceeded = connectCallFailed = showOffersFailed = getTapPointsFailed = spendTapPointsFailed = null;
+			getTapPointsSucceeded = spendTapPointsSucceeded = tapPointsEarned = null;
+			viewClosed = null;
+		};
+	}
+
 	// Test hook: points earned on the offerwall.
 	public static int tapPoints;
-	public static readonly List<string> completedActions = new List<string>();
 
 	public static void RequestTapjoyConnect(string appId, string secretKey)
 	{
@@ -57,6 +65,6 @@ public class TapjoyPlugin : MonoBehaviour
 
 	public static void ActionComplete(string actionId)
 	{
-		completedActions.Add(actionId);
+		Debug.Log("Tapjoy: action complete " + actionId);
 	}
 }
