@@ -6,7 +6,7 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void SplashLoadsTheChaseSceneAndReturnGoesOnToTheMainMenu()
+	public void SplashLoadsTheChaseSceneReturnGoesOnToTheMainMenuAndQuittingThereSavesNoRun()
 	{
 		Scenes.Start("LoadScene", null);
 		Host.RunSeconds(3);
@@ -17,6 +17,10 @@ public class StartTests
 		Assert.Contains("StartButtonLabel: PLAY", shown);
 		Assert.DoesNotContain("TapToContinue: Tap to Continue", shown);
 		Assert.DoesNotContain("PauseTitle: PAUSED", shown);
+		Host.Key(KeyCode.Escape);
+		Host.RunFrames(2);
+		Assert.True(Host.Tap("DialogOk"));
+		Assert.False(SaveGame.instance.IsSavedGamePending());	// no run to resume
 	}
 
 	[Fact]

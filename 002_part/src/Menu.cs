@@ -230,7 +230,7 @@ public class Menu : MonoBehaviour {
         Debug.Log("QUITTING");
         MissionManager.Singleton.SaveActiveMissionsProgress();
         if (!isPausedOnStart) {
-            SaveGame.instance.Save(!GameController.instance.isGameOverState);
+            SaveGame.instance.Save(!(firstStart || GameController.instance.isGameOverState));
         }
 
         KeychainPrefs.ExitBatchMode();
