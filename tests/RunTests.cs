@@ -93,6 +93,9 @@ public class RunTests
 		Host.ResumeApp();
 		Host.RunFrames(3);
 		Assert.Contains("PauseTitle: PAUSED", Host.Show());
+		Host.Tap("SmallPlayButton");
+		Host.RunSeconds(2);
+		Host.PauseApp();	// the missions' own save, from the pause menu, is now behind the run
 		int score = GameController.instance.score, health = Truck.instance.health, travelled = MissionManager.Singleton.ActiveMissions[0].CurAmount;
 		Assert.Equal(70, health);
 
@@ -101,6 +104,7 @@ public class RunTests
 		Assert.Contains("PauseTitle: PAUSED", shown);
 		Assert.Contains("ScoreLabel: " + score, shown);
 		Assert.DoesNotContain("StartButtonLabel: PLAY", shown);
+		Assert.Contains("progressLabel: " + travelled + "/1000", shown);
 		Assert.Equal(score, GameController.instance.distance);
 		Assert.Equal(health, Truck.instance.health);
 		Assert.Equal(0.7f, Hud.instance.healthBar.localScale.x, 3);

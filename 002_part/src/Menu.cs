@@ -151,11 +151,11 @@ public class Menu : MonoBehaviour {
             Debug.Log("Save game found, show pause");
             NGUITools.SetActive(pauseMenuRoot, true);
             NGUITools.SetActive(mainMenuRoot, false);
+            SaveGame.instance.Load(true);
             ShowPauseGameOver(false);
             GameController.ResetTimeScale();
 
             GameController.instance.isGameOverState = true;
-            SaveGame.instance.Load(true);
 
             mainMenuActive = false;
 			isPausedOnStart = true;
