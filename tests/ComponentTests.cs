@@ -234,7 +234,9 @@ public class ComponentTests
 		}
 		finally { GamePlatform.app_platform = "Google"; }
 		GamePadHelp pad = GamePadHelp.gpInstance;
-		Assert.True(pad.IsShowing());
+		var shown = Host.Show();
+		Assert.Contains("GamePadHelpTitle: Weapon Selection", shown);
+		Assert.Contains("GamePadHelpOkLabel: SELECT", shown);
 		Assert.Equal("controller", pad.uiTexture.mainTexture.name);
 		Assert.True(Host.Tap("GamePadHelpOk"));
 		Assert.False(pad.IsShowing() || pad.uiTexture.enabled);

@@ -13,7 +13,6 @@ public class GamePadHelp : Dialog
 	{
 		base.Awake();
 		gpInstance = this;
-		gameObject.SetActiveRecursively(false);
 	}
 	
 	public bool Show()
