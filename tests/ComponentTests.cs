@@ -49,9 +49,9 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void RoadTilesLayTheirKnotsAlongXAndLoftTheMesh()
+	public void RoadTilesLayTheirKnotsAlongXLoftTheMeshAndGoAheadOneAtATime()
 	{
-		Menu();
+		Menu(true);
 		CustomTile tile = GameObject.Find("Tile0").GetComponent<CustomTile>();
 		var knots = tile.m_mShape.splines[0].knots;
 		for (int i = 0; i < knots.Count; i++) Assert.Equal(20f * i, knots[i].p.x, 3);
@@ -62,6 +62,8 @@ public class ComponentTests
 		tile.RebuildShape(CustomTile.ShapeType.Straight);
 		Assert.All(knots, k => Assert.Equal(0f, k.p.y));
 		Assert.Equal(0f, mesh.bounds.min.y, 3);
+		Host.RunSeconds(15);	// the truck passes x = 200 in the first run
+		Assert.Equal(new[] { 200f, 100f }, RoadTileManager.instance.tiles.Select(t => t.transform.position.x));
 	}
 
 	[Theory]

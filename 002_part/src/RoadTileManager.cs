@@ -32,6 +32,10 @@ public class RoadTileManager : MonoBehaviour {
 		RenderSettings.fogColor = GetCurrentSceneInfo().fogColor;
 	}
 
+	void Start() {
+		Reset();
+	}
+
 	public void SetScene(string sceneName) {
 		currentScene = lastSceneName = sceneName;
 		KeychainPrefs.SetString(SaveGame.sceneParam, sceneName);
