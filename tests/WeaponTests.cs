@@ -79,6 +79,22 @@ public class WeaponTests
 	}
 
 	[Fact]
+	public void AWeaponThatRanOutIsOfferedAtTheNextRunAndAThrowFallsBackToTheRock()
+	{
+		StartRun();
+		Give(InventoryManager.ComsumableType.Darts, 1);
+		GrenadeManager.instance.SwitchWeapon(GrenadeManager.GrenadeType.Darts);
+		Tap("LaunchBombs");
+		Truck.instance.TakeDamage(1000);
+		Host.RunSeconds(3);
+		Tap("DefaultWorldButton");
+		Assert.Contains("WeaponSelectDialogWeaponName: Darts", Host.Show());
+		Tap("WeaponSelectDialogClose");
+		Tap("LaunchBombs");
+		Assert.Equal(GrenadeManager.GrenadeType.Rock, GrenadeManager.instance.currentWeapon);
+	}
+
+	[Fact]
 	public void PowerupButtonsUseOneRepairAndNukeWithCooldownAndLeaveWhenSpent()
 	{
 		StartRun();

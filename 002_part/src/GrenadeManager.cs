@@ -52,14 +52,10 @@ public class GrenadeManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Falls back to the rock when the weapon's stock ran out, turns the fence and big mallet on
-	/// only while equipped and in stock, then refreshes the HUD slots and reloads the hand.
+	/// Turns the fence and big mallet on only while equipped and in stock, then refreshes the
+	/// HUD slots and reloads the hand. A weapon that ran out stays in hand until a throw finds it empty.
 	/// </summary>
 	public void CheckPowerups() {
-		if (currentWeapon != GrenadeType.Rock && InventoryManager.GetConsumableCount(consumables[currentWeapon]) < 1) {
-			currentWeapon = GrenadeType.Rock;
-			KeychainPrefs.SetInt(EQUIPPED_WEAPON_KEY, (int)currentWeapon);
-		}
 		if (KeychainPrefs.GetInt(EQUIPPED_FENCE_KEY, 0) == 1 && InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.ElecFence) > 0) {
 			ElectricFence.instance.Activate();
 		} else {

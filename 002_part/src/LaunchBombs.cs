@@ -19,7 +19,7 @@ public class LaunchBombs : MonoBehaviour {
 		if (type != GrenadeManager.GrenadeType.Rock) {
 			InventoryManager.ComsumableType consumable = GrenadeManager.instance.grenadeToConsumable[type];
 			if (InventoryManager.GetConsumableCount(consumable) < 1) {
-				GrenadeManager.instance.CheckPowerups();
+				GrenadeManager.instance.SwitchWeapon(GrenadeManager.GrenadeType.Rock);
 				return;
 			}
 			InventoryManager.instance.AddItemCount(consumable, -1, InventoryManager.TransactionType.Spent);
