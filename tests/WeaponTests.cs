@@ -87,6 +87,7 @@ public class WeaponTests
 		Tap("LaunchBombs");
 		Truck.instance.TakeDamage(1000);
 		Host.RunSeconds(3);
+		Assert.Contains(SessionMHandler.FINISHED_GAME, SessionM.loggedActions);
 		Tap("DefaultWorldButton");
 		Assert.Contains("WeaponSelectDialogWeaponName: Darts", Host.Show());
 		Tap("WeaponSelectDialogClose");
@@ -112,7 +113,7 @@ public class WeaponTests
 		Tap("UseNukes");
 		Tap("UseNukes");
 		Assert.Equal(1, Count(Nukes));
-		Assert.Equal(new[] { "usedRepair", "launchNuke" }, SessionM.loggedActions.FindAll(a => a != "visit"));
+		Assert.Equal(new[] { "missionComplete", "usedRepair", "launchNuke" }, SessionM.loggedActions.FindAll(a => a != "visit"));
 		Assert.Contains("UseNukesCount: 1", Host.Show());
 	}
 

@@ -80,6 +80,7 @@ public class GameController : MonoBehaviour {
 		if (GamingServicesManager.instance != null) {
 			GamingServicesManager.instance.ReportLeaderboardScore(score);
 		}
+		if (SessionMHandler.Instance != null) SessionMHandler.Instance.LogAction(SessionMHandler.FINISHED_GAME);
 		LifetimeStatsTracker.instance.IncrementGamesPlayed();
 		StatsTracking.sessionCount++;
 		StatsTracking.logEvent("Game Over", new string[] {"Distance", "Coins", "Games Played", "Play Time"}, new string[] {

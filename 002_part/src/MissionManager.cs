@@ -118,6 +118,7 @@ public class MissionManager : Singleton<MissionManager> {
 
 	public void MissionFinished(Mission mission) {
 		SaveActiveMissionsProgress();
+		if (SessionMHandler.Instance != null) SessionMHandler.Instance.LogAction(SessionMHandler.MISSION_COMPLETE);
 		if (banner != null) {
 			banner.MissionComplete(mission);
 		}
