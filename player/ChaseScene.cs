@@ -193,6 +193,7 @@ public static partial class Scenes
 		d.selectButton = d.okButton.GetComponent<UIButton>();
 		d.unlockWeaponButton = Kit.Button(go, name + "Unlock", go, "UnlockWeapon", "Unlock");
 		Kit.Button(go, name + "Close", go, "Hide", "Close");
+		Kit.Button(go, name + "Info", go, "ShowWeaponInfo", "Info");
 		d.currentWeaponLabel = Kit.Add<UILabel>(go, name + "WeaponName");
 		d.currentWeaponDescLabel = Kit.Add<UILabel>(go, name + "WeaponDesc");
 		d.unlockWeaponPrice = Kit.Add<UILabel>(d.unlockWeaponButton, name + "UnlockPrice");

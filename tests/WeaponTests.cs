@@ -72,6 +72,9 @@ public class WeaponTests
 		Assert.Equal(700, Count(Coins));
 		Assert.True(IAPPanel.instance.IsShowing());
 		Tap("CoinsPanelClose");
+		Tap("WeaponSelectDialogInfo");
+		Assert.Contains("WeaponLevelDialogTitle: Darts", Host.Show());
+		Tap("WeaponLevelDialogOk");
 		Tap("WeaponSelectDialogSelect");
 		Assert.Equal(GrenadeManager.GrenadeType.Darts, GrenadeManager.instance.currentWeapon);
 		Assert.False(WeaponSelectDialog.WSDInstance.IsShowing());
