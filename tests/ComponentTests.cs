@@ -47,9 +47,9 @@ public class ComponentTests
 	}
 
 	[Fact]
-	public void RoadTilesLayTheirKnotsAlongXAndLoftTheMesh()
+	public void RoadTilesLayTheirKnotsAlongXLoftTheMeshAndGoAheadOneAtATime()
 	{
-		Menu();
+		Menu(true);
 		CustomTile tile = GameObject.Find("Tile0").GetComponent<CustomTile>();
 		var knots = tile.m_mShape.splines[0].knots;
 		for (int i = 0; i < knots.Count; i++) Assert.Equal(20f * i, knots[i].p.x, 3);
@@ -60,6 +60,8 @@ public class ComponentTests
 		tile.RebuildShape(CustomTile.ShapeType.Straight);
 		Assert.All(knots, k => Assert.Equal(0f, k.p.y));
 		Assert.Equal(0f, mesh.bounds.min.y, 3);
+		Host.RunSeconds(15);	// the truck passes x = 200 in the first run
+		Assert.Equal(new[] { 200f, 100f }, RoadTileManager.instance.tiles.Select(t => t.transform.position.x));
 	}
 
 	[Theory]
@@ -232,7 +234,9 @@ public class ComponentTests
 		}
 		finally { GamePlatform.app_platform = "Google"; }
 		GamePadHelp pad = GamePadHelp.gpInstance;
-		Assert.True(pad.IsShowing());
+		var shown = Host.Show();
+		Assert.Contains("GamePadHelpTitle: Weapon Selection", shown);
+		Assert.Contains("GamePadHelpOkLabel: SELECT", shown);
 		Assert.Equal("controller", pad.uiTexture.mainTexture.name);
 		Assert.True(Host.Tap("GamePadHelpOk"));
 		Assert.False(pad.IsShowing() || pad.uiTexture.enabled);

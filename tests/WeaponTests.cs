@@ -72,10 +72,30 @@ public class WeaponTests
 		Assert.Equal(700, Count(Coins));
 		Assert.True(IAPPanel.instance.IsShowing());
 		Tap("CoinsPanelClose");
+		Tap("WeaponSelectDialogInfo");
+		Assert.Contains("WeaponLevelDialogTitle: Darts", Host.Show());
+		Tap("WeaponLevelDialogOk");
 		Tap("WeaponSelectDialogSelect");
 		Assert.Equal(GrenadeManager.GrenadeType.Darts, GrenadeManager.instance.currentWeapon);
 		Assert.False(WeaponSelectDialog.WSDInstance.IsShowing());
 		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void AWeaponThatRanOutIsOfferedAtTheNextRunAndAThrowFallsBackToTheRock()
+	{
+		StartRun();
+		Give(InventoryManager.ComsumableType.Darts, 1);
+		GrenadeManager.instance.SwitchWeapon(GrenadeManager.GrenadeType.Darts);
+		Tap("LaunchBombs");
+		Truck.instance.TakeDamage(1000);
+		Host.RunSeconds(3);
+		Assert.Contains(SessionMHandler.FINISHED_GAME, SessionM.loggedActions);
+		Tap("DefaultWorldButton");
+		Assert.Contains("WeaponSelectDialogWeaponName: Darts", Host.Show());
+		Tap("WeaponSelectDialogClose");
+		Tap("LaunchBombs");
+		Assert.Equal(GrenadeManager.GrenadeType.Rock, GrenadeManager.instance.currentWeapon);
 	}
 
 	[Fact]
@@ -96,7 +116,7 @@ public class WeaponTests
 		Tap("UseNukes");
 		Tap("UseNukes");
 		Assert.Equal(1, Count(Nukes));
-		Assert.Equal(new[] { "usedRepair", "launchNuke" }, SessionM.loggedActions.FindAll(a => a != "visit"));
+		Assert.Equal(new[] { "missionComplete", "usedRepair", "launchNuke" }, SessionM.loggedActions.FindAll(a => a != "visit"));
 		Assert.Contains("UseNukesCount: 1", Host.Show());
 	}
 

@@ -151,11 +151,11 @@ public class Menu : MonoBehaviour {
             Debug.Log("Save game found, show pause");
             NGUITools.SetActive(pauseMenuRoot, true);
             NGUITools.SetActive(mainMenuRoot, false);
+            SaveGame.instance.Load(true);
             ShowPauseGameOver(false);
             GameController.ResetTimeScale();
 
             GameController.instance.isGameOverState = true;
-            SaveGame.instance.Load(true);
 
             mainMenuActive = false;
 			isPausedOnStart = true;
@@ -230,7 +230,7 @@ public class Menu : MonoBehaviour {
         Debug.Log("QUITTING");
         MissionManager.Singleton.SaveActiveMissionsProgress();
         if (!isPausedOnStart) {
-            SaveGame.instance.Save(!GameController.instance.isGameOverState);
+            SaveGame.instance.Save(!(firstStart || GameController.instance.isGameOverState));
         }
 
         KeychainPrefs.ExitBatchMode();
