@@ -62,6 +62,11 @@ public class ComponentTests
 		Assert.Equal(0f, mesh.bounds.min.y, 3);
 		Host.RunSeconds(15);	// the truck passes x = 200 in the first run
 		Assert.Equal(new[] { 200f, 100f }, RoadTileManager.instance.tiles.Select(t => t.transform.position.x));
+		Truck.instance.TakeDamage(1000);
+		Host.RunSeconds(4);
+		Assert.True(Host.Tap("DefaultWorldButton"));
+		Host.RunSeconds(3);	// a new run lays the road out again from the start
+		Assert.Equal(new[] { 0f, 100f }, RoadTileManager.instance.tiles.Select(t => t.transform.position.x));
 	}
 
 	[Theory]

@@ -39,14 +39,18 @@ public class Dialog : MenuModalDialog {
 		onNo = noAction;
 		canDismiss = true;
 		Show(pause);
-		if (titleLabel != null) {
-			titleLabel.text = title;
-		}
-		if (bodyLabel != null) {
-			bodyLabel.text = body;
-		}
+		SetLabel(titleLabel, title);
+		SetLabel(bodyLabel, body);
 		SetButton(okButton, ok);
 		SetButton(noButton, no);
+	}
+
+	// Switched on with its text: a dialog may hide all its children (GamePadHelp does in Awake).
+	static void SetLabel(UILabel label, string text) {
+		if (label != null) {
+			NGUITools.SetActive(label.gameObject, true);
+			label.text = text;
+		}
 	}
 
 	static void SetButton(GameObject button, string text) {
@@ -54,9 +58,9 @@ public class Dialog : MenuModalDialog {
 			return;
 		}
 		NGUITools.SetActive(button, text != null);
-		UILabel label = button.GetComponentInChildren<UILabel>();
-		if (text != null && label != null) {
-			label.text = text;
+		UILabel[] labels = button.GetComponentsInChildren<UILabel>(true);
+		if (text != null && labels.Length > 0) {
+			SetLabel(labels[0], text);
 		}
 	}
 

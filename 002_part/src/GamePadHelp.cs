@@ -13,6 +13,7 @@ public class GamePadHelp : Dialog
 	{
 		base.Awake();
 		gpInstance = this;
+		gameObject.SetActiveRecursively(false);
 	}
 	
 	public bool Show()

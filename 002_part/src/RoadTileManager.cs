@@ -63,7 +63,7 @@ public class RoadTileManager : MonoBehaviour {
 
 	void Update() {
 		foreach (CustomTile tile in tiles) {
-			if (tile.transform.position.x + 2f * tileLength < Truck.s_v3TruckPosition.x) PlaceNext(tile);
+			if (tile.transform.position.x + 2f * tileLength < Truck.instance.transform.position.x) PlaceNext(tile);
 		}
 	}
 
