@@ -96,8 +96,6 @@ public static partial class Scenes
 		MenuRoot(Kit.Root("Menu"), hud);
 		SocialButtons(social, dialogs, GameObject.Find("Menu"));
 		Kit.Fill();
-		// The double-coins buttons have no description label (MakeEarnCoinsButton runs before they hold a product).
-		foreach (IAPPanel p in Object.FindObjectsOfType<IAPPanel>()) Object.DestroyImmediate(p.doubleCoinsButton.productDescriptionLabel.gameObject);
 	}
 
 	static void Truck(GameObject game)

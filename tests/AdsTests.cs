@@ -101,6 +101,9 @@ public class AdsTests : IDisposable
 		Host.Tap("EarnMoreButton");
 		Host.RunFrames(2);
 		Assert.Contains("VideoLabel: VIDEO FOR 2X COINS FOR 10 MINUTES!", Host.Show());
+		Host.SetOnline(false);
+		Assert.False(BrinerexVideoManager.instance.ShowVideo());
+		Host.SetOnline(true);
 		Assert.True(Host.Tap("VideoButton"));
 		Host.RunFrames(3);
 		Assert.Contains("DialogTitle: Multiplier Activated", Host.Show());

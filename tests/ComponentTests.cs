@@ -57,6 +57,7 @@ public class ComponentTests
 		Assert.NotEqual(knots[2].p, knots[2].outvec);
 		Mesh mesh = tile.GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal(100f, mesh.bounds.max.x, 3);
+		Assert.NotEqual(knots[1].p.y / 2f, mesh.vertices[4].y, 3);	// smoothed: the first segment is no straight line
 		tile.RebuildShape(CustomTile.ShapeType.Straight);
 		Assert.All(knots, k => Assert.Equal(0f, k.p.y));
 		Assert.Equal(0f, mesh.bounds.min.y, 3);
@@ -135,6 +136,9 @@ public class ComponentTests
 		Mesh shared = MeshMemManager.instance.GetMeshReference("Rock Instance");
 		Assert.Same(shared, rocks[0].filter.mesh);
 		Assert.Same(shared, rocks[1].filter.mesh);
+		rocks[1].Deactivate();
+		Host.Frame();
+		Assert.True(MeshMemManager.instance.GetMeshReference("Rock Instance") != null);
 		Object.Destroy(rocks[0].gameObject);
 		Host.Frame();
 		Assert.Null(MeshMemManager.instance.GetMeshReference("Rock Instance"));
@@ -204,6 +208,9 @@ public class ComponentTests
 		UtilScript.SaveLongPref("MultiExpires", 0);
 		Host.RunSeconds(1.1f);
 		Assert.False(bg.enabled);
+		UtilScript.SaveLongPref("MultiExpires", DateTime.Now.AddMinutes(5).Ticks);
+		Host.RunSeconds(1.1f);
+		Assert.True(bg.enabled);
 	}
 
 	[Fact]

@@ -154,6 +154,11 @@ public class RunTests
 		Assert.Equal(3, CoinManager.instance.GetComponentsInChildren<GameDropItem>().Length);
 		Host.RunSeconds(1);
 		Assert.Equal(coins + 3, Coins);
+		CoinManager.instance.DropCoinHelper(Truck.instance.transform.position, 2);
+		Host.RunSeconds(0.2f);
+		CoinManager.instance.DropCoinHelper(Truck.instance.transform.position, 1);
+		Host.RunSeconds(0.2f);	// the first popup's hide time has passed; the second still shows
+		Assert.Contains("CoinPopupLabel: +1", Host.Show());
 		UtilScript.SaveLongPref("MultiExpires", DateTime.Now.AddMinutes(3).Ticks);
 		Host.RunSeconds(1.1f);
 		var shown = Host.Show();

@@ -12,10 +12,14 @@ public class ServicesTests
 {
 	const string Board = "com_brinerex_explosions_score";
 
-	static void Play(string platform = "Google")
+	// With settings, the game reads that JSON in place of Resources/settings.json.
+	static void Play(string platform = "Google", string settings = null)
 	{
 		GamePlatform.app_platform = platform;
-		Scenes.Start("LoadScene", null);
+		Host.Reset();
+		Scenes.Register();
+		Host.LoadScene("LoadScene");
+		if (settings != null) FetchSettings.GetInstance.settingsURL = SettingsFile(settings);
 		Host.RunSeconds(3);
 		Host.Key(KeyCode.Return);
 		Host.RunSeconds(2);
@@ -30,14 +34,19 @@ public class ServicesTests
 
 	static int Count(CT type) { return InventoryManager.GetConsumableCount(type); }
 
+	static string SettingsFile(string json)
+	{
+		string path = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N") + ".json");
+		File.WriteAllText(path, json);
+		return path;
+	}
+
 	// Settings read from a file of the test's own, by the game's FetchSettings, with the given parts started beside it.
 	static void LoadSettings(string json, Action<GameObject> add = null)
 	{
 		Host.Reset();
-		string path = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N") + ".json");
-		File.WriteAllText(path, json);
 		GameObject go = new GameObject("Services");
-		go.AddComponent<FetchSettings>().settingsURL = path;
+		go.AddComponent<FetchSettings>().settingsURL = SettingsFile(json);
 		if (add != null) add(go);
 		Host.RunFrames(3);
 	}
@@ -122,6 +131,21 @@ public class ServicesTests
 		Assert.True(Host.Tap("TweetButton"));
 		Host.RunFrames(4);
 		Assert.Contains("DialogBody: Twitter post succeeded!", Host.Show());
+		bool loggedOut = false;
+		SocialManager.instance.DoFacebookLogout(() => loggedOut = true);
+		Assert.True(loggedOut);
+	}
+
+	[Fact]
+	public void FacebookConnectPaysNoRubiesWhileTheRewardIsOff()
+	{
+		FacebookAndroid.logout();
+		string settings = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/settings.json"));
+		Play(settings: settings.Replace("\"gemsForConnectEnabled\": 1", "\"gemsForConnectEnabled\": 0"));
+		Assert.True(Host.Tap("AskFriendsButton"));
+		Host.RunFrames(5);
+		Assert.True(SocialManager.instance.IsConnectedToFB());
+		Assert.Equal(0, Count(CT.Bucks));
 	}
 
 	[Theory]

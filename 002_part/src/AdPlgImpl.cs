@@ -76,6 +76,7 @@ public class AdPlgImpl : MonoBehaviour
 	public void InitBackend(){
 		// An existing plugin is reused and refreshed instead of rebuilding the callbacks.
 		if (AdPlugin.singleton != null) {
+			adplugin = AdPlugin.singleton;
 			adplugin.OnView ();
 			adplugin.UpdateConfigurations ();
 			return;
@@ -100,9 +101,9 @@ public class AdPlgImpl : MonoBehaviour
 	}
 
 	public object SetData(object data){
-		// Expects "key:value". Only the text before the second colon is stored, so "lvl:3:x" saves
-		// "3" under "lvl"; input with no colon throws.
-		string[] tmpData = ((string)data).Split (':');
+		// Expects "key:value". The value is everything after the first colon, so "lvl:3:x" saves
+		// "3:x" under "lvl"; input with no colon throws.
+		string[] tmpData = ((string)data).Split (new char[] {':'}, 2);
 		PlayerPrefs.SetString(tmpData[0], tmpData[1]);
 		return null;
 	}

@@ -94,7 +94,7 @@ public class ApplovinVideoHandler : AbstractVideoHandler {
 		} else if (ev.Contains("REWARDAPPROVEDINFO")) {
 			char[] charSeparators = new char[] {'|'};
 			string[] rewardInfoArray = ev.Split(charSeparators);
-			double amount = double.Parse(rewardInfoArray[1]);
+			double amount = double.Parse(rewardInfoArray[1], System.Globalization.CultureInfo.InvariantCulture);
 			string currencyName = rewardInfoArray[2];
 			// The cast truncates the amount, so 2.9 awards 2; a null videoCompleted throws.
 			videoCompleted.Invoke((int)amount);

@@ -9,6 +9,8 @@ using BrinerexAds;
 public class BrinerexAdsDemo : MonoBehaviour {
 
 	private static readonly float ScrollBarWidth = 20;
+	// The height of the whole layout, down to the A9 result label.
+	private static readonly float ContentHeight = 1660;
 	private static readonly float HorizontalMargin = 15;
 	/// <summary>
 	/// Static readonly, so this is computed once from the screen width at type initialisation and
@@ -91,9 +93,8 @@ public class BrinerexAdsDemo : MonoBehaviour {
 		brinerexVideos = FindObjectOfType(typeof(BrinerexVideoManager)) as BrinerexVideoManager;
 		BrinerexVideoManager.videoCompleted += VideoCompleted;
 		
-		// A scroll view is used only on screens shorter than 810 pixels, since the content is 920
-		// pixels tall.
-		showScrollView = Screen.height < 810;
+		// A scroll view is used only on screens shorter than the content.
+		showScrollView = Screen.height < ContentHeight;
 		currentOrientation = Screen.orientation;
 
 		MoPubAndroidManager.onInterstitialLoadedEvent += onInterstitialLoaded;
@@ -180,7 +181,7 @@ public class BrinerexAdsDemo : MonoBehaviour {
 	void OnGUI () {
 		if (currentOrientation != Screen.orientation) {
 			currentOrientation = Screen.orientation;
-			showScrollView = Screen.height < 810;
+			showScrollView = Screen.height < ContentHeight;
 		}
 
 		drawTestUI();
@@ -252,9 +253,9 @@ public class BrinerexAdsDemo : MonoBehaviour {
 			if (showScrollView) {
 				Rect screenFrame = new Rect(0, 0, Screen.width, Screen.height);
 				// The content width leaves room for the vertical scroll bar that is always shown;
-				// the height of 920 must stay at or above the final y of the layout, or the lower
+				// the height must stay at or above the final y of the layout, or the lower
 				// buttons can no longer be reached.
-				Rect scrollFrame = new Rect(0, 0, (float)Screen.width - ScrollBarWidth, 920);
+				Rect scrollFrame = new Rect(0, 0, (float)Screen.width - ScrollBarWidth, ContentHeight);
 				scrollPosition = GUI.BeginScrollView (screenFrame, scrollPosition, scrollFrame, false, true);
 			}
 			

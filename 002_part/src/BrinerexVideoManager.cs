@@ -119,7 +119,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 
 	bool ShowVideoInternal(bool rewarded) {
 		if (Application.internetReachability == NetworkReachability.NotReachable) {
-			return true;
+			return false;
 		}
 
 		List<string> order = GetVideoOrder();

@@ -26,6 +26,8 @@ public class BuyWeaponPanel : MonoBehaviour
     private Nullable<GrenadeManager.GrenadeType> currentWeapon;
     private List<ConsumableItem> storeItems;
     private Action onBuy;
+    // The time scale before Show paused the game; Hide(false) puts it back.
+    private Nullable<float> timeScaleOnShow;
 	
     void Awake()
     {
@@ -35,6 +37,11 @@ public class BuyWeaponPanel : MonoBehaviour
     void Start()
     {
         InAppPurchase.OnPurchaseListener += UpdatePriceLabelColors;
+    }
+
+    void OnDestroy()
+    {
+        InAppPurchase.OnPurchaseListener -= UpdatePriceLabelColors;
     }
     
     public void ShowWeaponInfo()
@@ -85,6 +92,7 @@ public class BuyWeaponPanel : MonoBehaviour
         
         UpdatePriceLabelColors();
         
+        timeScaleOnShow = Time.timeScale;
         GameController.PauseTimeScale();
         gameObject.SetActiveRecursively(true);
         
@@ -116,7 +124,7 @@ public class BuyWeaponPanel : MonoBehaviour
     {
         int coins = InventoryManager.GetConsumableCount(InventoryManager.ComsumableType.Coins);
         
-        if (storeItems == null || storeItems[0] == null)
+        if (storeItems == null || storeItems.Count != 3)
             return;
         
         if ( storeItems[0].GetCurrentPrice() > coins)
@@ -177,6 +185,12 @@ public class BuyWeaponPanel : MonoBehaviour
         {
             currentWeapon = null;
             gameObject.SetActiveRecursively(false);
+            // A paired panel opened while this one slid out takes over the time scale to put back.
+            if (timeScaleOnShow.HasValue && oppositeBuyWeaponPanel.currentWeapon.HasValue)
+                oppositeBuyWeaponPanel.timeScaleOnShow = timeScaleOnShow;
+            else if (timeScaleOnShow.HasValue)
+                Time.timeScale = timeScaleOnShow.Value;
+            timeScaleOnShow = null;
             
             if (completionHandler != null)
                 completionHandler();

@@ -97,7 +97,7 @@ public class BuyWeaponPanelNew : InventoryListener
     
     public void UpdatePriceLabelColors()
     {
-        if (storeItems == null || storeItems[0] == null)
+        if (storeItems == null || storeItems.Count != 3)
             return;
 
         // Each slot is compared with the balance of its own currency.

@@ -31,7 +31,8 @@ public class CoinManager : MonoBehaviour
 
     void Start()
     {
-        Init();
+        if (!inited)
+            Init();
     }
     
     /// <summary>

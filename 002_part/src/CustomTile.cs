@@ -70,10 +70,11 @@ public class CustomTile : MonoBehaviour
             }
         }
         this.RebuildKnotList();
-        // Smoothing runs after RebuildKnotList has already built the loft mesh.
+        // Smoothing runs after RebuildKnotList has placed the knots, so the loft mesh is built again.
         if (autoSmooth)
         {
             this.m_mShape.AutoCurve();
+            this.m_loft.BuildMeshFromLayersNew();
         }
     }
 

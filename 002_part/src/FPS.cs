@@ -36,7 +36,7 @@ public class FPS : MonoBehaviour
         this.timeleft -= Time.deltaTime;
         // Adds this frame's rate scaled by timeScale. Example: deltaTime 0.02 at timeScale 1 adds
         // 50, while a paused game adds 0.
-        this.accum += Time.timeScale / Time.deltaTime;
+        this.accum += Time.deltaTime > 0f ? Time.timeScale / Time.deltaTime : 0f;
         this.frames++;
         if ((double)this.timeleft <= 0.0)
         {

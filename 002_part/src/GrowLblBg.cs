@@ -22,13 +22,14 @@ public class GrowLblBg : MonoBehaviour
         // The sprite is resized only when the label width changes, not every frame.
         if ((double)this.label.relativeSize.x != (double)this.prevLength)
         {
-            // Empty text hides the background without resizing it; prevLength is left as it was,
-            // so this check repeats each frame.
+            // Empty text hides the background without resizing it; the next text shows it again.
             if (string.IsNullOrEmpty(this.label.text))
             {
                 this.sprite.enabled = false;
+                this.prevLength = this.label.relativeSize.x;
                 return;
             }
+            this.sprite.enabled = true;
             Vector3 localScale = this.sprite.transform.localScale;
             // Example: a relative width of 2.5 gives 2.5 * 34 + 3 = 88.
             localScale.x = this.label.relativeSize.x * 34f + 3f;

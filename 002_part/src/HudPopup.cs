@@ -169,7 +169,7 @@ public class HudPopup : MonoBehaviour
 
             label.color = new UnityEngine.Color(0.99f, 0.98f, 0.168f, 1.0f);
             label.text = msg;
-            label.transform.localScale *= 2;
+            label.transform.localScale = origSize * 2;
 
             // Drops the leading '+' and the last character, so "+50!" gives 50. If parsing fails,
             // points is 0. A message shorter than two characters throws on the second Substring.
@@ -188,7 +188,7 @@ public class HudPopup : MonoBehaviour
         // Unity cannot start a coroutine on an inactive object, so an inactive popup is never
         // cleaned up here.
         if (gameObject.active)
-            StartCoroutine(Cleanup(duration));
+            StartCoroutine("Cleanup", duration);
 		
         return mTrans.localPosition;
     }
@@ -324,7 +324,7 @@ public class HudPopup : MonoBehaviour
         }
 
         if (gameObject.active)
-            StartCoroutine(Cleanup(animationTime));
+            StartCoroutine("Cleanup", animationTime);
 
         return animationTime;
     }
@@ -375,7 +375,7 @@ public class HudPopup : MonoBehaviour
         }
 
         if (gameObject.active)
-            StartCoroutine(Cleanup(animationTime));
+            StartCoroutine("Cleanup", animationTime);
 
         return animationTime;
     }

@@ -119,7 +119,8 @@ public class IAPButton : MonoBehaviour
 		if (productNameLabel != null) {
 			productNameLabel.text = "Earn Coins";
 		}
-		if (productDescriptionLabel != null) {
+		// The double-coins button becomes Earn Coins before it holds any product.
+		if (productDescriptionLabel != null && currentStoreItem != null) {
 			productDescriptionLabel.text = currentStoreItem.productDesc;
 		}
 		if (productPriceLabel != null) {

@@ -222,7 +222,7 @@ public class IAPPanel : MenuModalDialog
 			UpdateButtons();
 			buttonsFresh = true;
 		}
-		timeSinceLastUpdate += Time.realtimeSinceStartup - lastRealTime;
+		timeSinceLastUpdate = Time.realtimeSinceStartup - lastRealTime;
 	}
 
     /// <summary>

@@ -184,7 +184,7 @@ public class LoadingScript : Singleton<LoadingScript>
 		if (Application.platform == RuntimePlatform.Android &&  Input.GetKey (KeyCode.Escape) || Application.platform == RuntimePlatform.OSXEditor && Input.GetKey (KeyCode.B))
 		{
 			// Back offers quitting only before the tap. After that this script ignores it.
-			if (!Singleton<LoadingScript>.GetInstance.continueLoading)
+			if (!Singleton<LoadingScript>.GetInstance.continueLoading && !quitDialog.IsShowing())
 			{
 				Debug.Log("LOADING SCRIPT - BACK BUTTON - STILL ON SPLASH");
 				quitDialog.ShowYesNo("Quit Game?", "Do you really want to quit to home screen?", "Quit", "Cancel", () =>

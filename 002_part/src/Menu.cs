@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 public class Menu : MonoBehaviour {
@@ -264,24 +265,21 @@ public class Menu : MonoBehaviour {
 
     void MenuShown(bool firstRun = false) {
         if (!firstRun) {
-            foreach (GameObject g in hideWhenMenuUp) {
-                UIWidget[] wid = g.GetComponentsInChildren<UIWidget>();
+            // The states of every listed object are kept together, so MenuHidden restores them all.
+            hiddenWidgets = hideWhenMenuUp.SelectMany(g => g.GetComponentsInChildren<UIWidget>()).ToArray();
+            hiddenWidgetTweens = hideWhenMenuUp.SelectMany(g => g.GetComponentsInChildren<UITweener>()).ToArray();
 
-                hiddenWidgetTweens = g.GetComponentsInChildren<UITweener>();
-                hiddenWidgets = wid;
+            hiddenWidgetStates = new bool[hiddenWidgets.Length];
+            hiddenWidgetTweenStates = new bool[hiddenWidgetTweens.Length];
 
-                hiddenWidgetStates = new bool[wid.Length];
-                hiddenWidgetTweenStates = new bool[hiddenWidgetTweens.Length];
+            for (int i = 0; i < hiddenWidgets.Length; i++) {
+                hiddenWidgetStates[i] = hiddenWidgets[i].enabled;
+                hiddenWidgets[i].enabled = false;
+            }
 
-                for (int i = 0; i < wid.Length; i++) {
-                    hiddenWidgetStates[i] = wid[i].enabled;
-                    wid[i].enabled = false;
-                }
-
-                for (int i = 0; i < hiddenWidgetTweens.Length; i++) {
-                    hiddenWidgetTweenStates[i] = hiddenWidgetTweens[i].enabled;
-                    hiddenWidgetTweens[i].enabled = false;
-                }
+            for (int i = 0; i < hiddenWidgetTweens.Length; i++) {
+                hiddenWidgetTweenStates[i] = hiddenWidgetTweens[i].enabled;
+                hiddenWidgetTweens[i].enabled = false;
             }
         }
         else {

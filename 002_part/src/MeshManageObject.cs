@@ -57,7 +57,8 @@ public class MeshManageObject : MonoBehaviour
 
     public void Deactivate()
     {
-        if (this.filter != null && this.filter.mesh != null)
+        // The cached mesh shared by name stays for the other objects and later Activate calls.
+        if (this.filter != null && this.filter.mesh != null && this.filter.mesh != MeshMemManager.instance.GetMeshReference(this.meshName))
         {
             Debug.Log(string.Concat(new string[]
             {
@@ -66,7 +67,7 @@ public class MeshManageObject : MonoBehaviour
                 ", object ",
                 base.name
             }));
-            // Destroys whatever mesh the filter currently holds.
+            // Destroys this object's own mesh.
             UnityEngine.Object.Destroy(this.filter.mesh);
         }
     }

@@ -60,7 +60,6 @@ public class OfferwallDialog : MonoBehaviour {
 	
 	void OfferClicked () {
 		if (!CheckInternet()) {
-			Dialog.Instance.ShowOk("No Internet Connection", "Please connect to the internet and try again.", "OK", () => { }, true);
 			return;
 		}
 

@@ -315,8 +315,8 @@ public class PowerupActive : InventoryListener {
 		}
 
 		foreach (KeyValuePair<InventoryManager.ComsumableType, PowerupActive> powerupButton in powerupButtons){
-			// Stops at the first destroyed button, so labels for later entries are not updated.
-			if (powerupButton.Value == null){return;}
+			// Skips a destroyed button; labels for later entries are still updated.
+			if (powerupButton.Value == null){continue;}
 			PowerupActive p = powerupButton.Value.GetComponent<PowerupActive>();
 			if(p.remainingLabel != null){
 				p.remainingLabel.text = InventoryManager.instance.GetItemCount(powerupButton.Key).ToString();

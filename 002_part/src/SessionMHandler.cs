@@ -68,7 +68,7 @@ public class SessionMHandler : MonoBehaviour, ISessionMCallback {
 		if (sharedSessionM != null) {
 			SessionState state = sharedSessionM.GetSessionState();
 			UtilScript.Log("[SessionMHandler] session state = "+state);
-			return state == SessionState.SessionStarted;
+			return SessionMStarted || state == SessionState.SessionStarted;
 		} else {
 			UtilScript.Log("[SessionMHandler] sharedSession is null, couldn't determine session state");
 			return false;

@@ -156,8 +156,10 @@ public class SocialManager : MonoBehaviour
 		if(!EverConnectedToFB()){
 			StatsTracking.logEvent("FB Connnected");
 			StatsTracking.CommitLogTransaction();
-			UtilScript.Log("Fb connected, awarding: " + GetFbReward());
-			InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Bucks, GetFbReward(), InventoryManager.TransactionType.Earned);
+			if(FacebookRewardEnabled()){
+				UtilScript.Log("Fb connected, awarding: " + GetFbReward());
+				InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Bucks, GetFbReward(), InventoryManager.TransactionType.Earned);
+			}
 			KeychainPrefs.SetInt(GameConstants.EVER_FB_CONNECT_PARAM, 1);
 			KeychainPrefs.Save();
 		}
@@ -630,6 +632,7 @@ public class SocialManager : MonoBehaviour
 		// We are connected and have requested to log out
 		UtilScript.Log("DoFacebookLogout");
 		FacebookAndroid.logout();
+		loggedOutEvent();
 	}
 	
 	public void PromptFbConnect(FbConnectSuccess del)

@@ -44,7 +44,6 @@ public class TapjoyIOSHandler : MonoBehaviour
 		TapjoyPlugin.spendTapPointsFailed += tapPointsSpendError;
 		TapjoyPlugin.showOffersFailed += showOffersFailed;
 		TapjoyPlugin.viewClosed += viewClosed;
-		Destroy (gameObject);
 	}
 	
 	#region tapjoy interface

@@ -134,7 +134,7 @@ public class Truck : MonoBehaviour {
 		
 		s_v3TruckPosition = moveVector;
 		
-		moveVector.x += GameParameters.truckSpeed * Time.deltaTime;
+		moveVector.x += currentSpeed * Time.deltaTime;
 		
 		myTransform.position = moveVector;
 

@@ -191,7 +191,7 @@ public class WeaponSelectDialog : Dialog
 	}
 	
 	public void ScrollToObject(GameObject go) {
-		if(currentWeaponButton.gameObject == go && InventoryManager.GetConsumableCount(currentWeaponButton.consumableType) > 0) {
+		if(currentWeaponButton != null && currentWeaponButton.gameObject == go && InventoryManager.GetConsumableCount(currentWeaponButton.consumableType) > 0) {
 			GrenadeManager.instance.SwitchWeapon(currentWeaponButton.grenadeType);
 			PlaySlideSound();
 			tweenPanel.callWhenFinished = "Hide";
