@@ -66,7 +66,7 @@ public class AdsTests : IDisposable
 	}
 
 	[Fact]
-	public void J7_InterstitialRunsAtPlayAfterGameOverWhenTheRulesAllow()
+	public void InterstitialRunsAtPlayAfterGameOverWhenTheRulesAllow()
 	{
 		Launch();
 		GameOver();
@@ -92,7 +92,7 @@ public class AdsTests : IDisposable
 	}
 
 	[Fact]
-	public void J12_VideoFromTheMultiplierButtonMultipliesCoinsUntilItExpires()
+	public void VideoFromTheMultiplierButtonMultipliesCoinsUntilItExpires()
 	{
 		Launch();
 		Host.Send("Menu", "DoPlay", null);
@@ -126,7 +126,7 @@ public class AdsTests : IDisposable
 	}
 
 	[Fact]
-	public void J13_OffersFromTheEarnCoinsButtonCreditWhatTheWallsEarned()
+	public void OffersFromTheEarnCoinsButtonCreditWhatTheWallsEarned()
 	{
 		Launch();
 		Host.Tap("BuyCoinsButton");
@@ -157,7 +157,7 @@ public class AdsTests : IDisposable
 	}
 
 	[Fact]
-	public void J23_AdsDemoButtonsDriveVideosInterstitialsBannersAndA9()
+	public void AdsDemoButtonsDriveVideosInterstitialsBannersAndA9()
 	{
 		Scenes.Start("AdsDemo", dir);
 		Host.RunFrames(5);

@@ -3,7 +3,7 @@ using com.ea.mg.sessionm;
 using UnityEngine;
 using Xunit;
 
-// J14 choosing a world, J15 levelling up and unlocking bears, J16 missions and their banners.
+// Choosing a world, levelling up and unlocking bears, missions and their banners.
 public class ProgressTests
 {
 	const InventoryManager.ComsumableType Rubies = InventoryManager.ComsumableType.Bucks;
