@@ -42,10 +42,10 @@ public class FPSngui : MonoBehaviour
         this.timeleft -= Time.deltaTime;
         this.accum += Time.timeScale / Time.deltaTime;
         this.frames++;
-        if ((double)this.timeleft <= 0.0)
+        if (this.timeleft <= 0f)
         {
             // The label only changes when an interval closes.
-            this.totalFPS = Math.Round((double)((double)this.accum / (double)this.frames), 1);
+            this.totalFPS = Math.Round((double)this.accum / this.frames, 1);
             this.label.text = this.totalFPS.ToString();
             this.timeleft = this.updateInterval;
             this.accum = 0f;
