@@ -26,21 +26,21 @@ public class DecalPool : MonoBehaviour
         {
             return;
         }
-        int decal = this.GetDecal();
+        int freeIndex = this.GetFreeDecalIndex();
         // When every holder is in use, the request is dropped silently.
-        if (decal != -1)
+        if (freeIndex != -1)
         {
             // Decals are always placed at defaultY, whatever height the caller passes.
             position.y = this.defaultY;
-            this.decals[decal].isUsed = true;
-            this.decals[decal].holder.transform.position = position;
+            this.decals[freeIndex].isUsed = true;
+            this.decals[freeIndex].holder.transform.position = position;
             // The pool runs the coroutine because DecalHolder is not a MonoBehaviour; the holder
             // is only marked free again and is not moved or hidden.
-            base.StartCoroutine(this.decals[decal].DoReset(resetTime));
+            base.StartCoroutine(this.decals[freeIndex].DoReset(resetTime));
         }
     }
 
-    private int GetDecal()
+    private int GetFreeDecalIndex()
     {
         for (int i = 0; i < this.decals.Length; i++)
         {
