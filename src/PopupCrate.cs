@@ -27,6 +27,6 @@ public class PopupCrate : MonoBehaviour {
 		
 		SoundManager.instance.PlaySoundFromResources("Sounds/Game/SndGame_crate_smash1", this.audio, true, 1f, true, false, 1f);
 		// The award sound follows the smash by 0.5 s.
-		SoundManager.instance.PlaySoundFromResourcesDelayed("Sounds/GUI/SndGUI_crate_award", (AudioSource)null, 0.5f, false, 1f, false);
+		SoundManager.instance.PlaySoundFromResourcesDelayed("Sounds/GUI/SndGUI_crate_award", null, 0.5f, false, 1f, false);
 	}
 }
