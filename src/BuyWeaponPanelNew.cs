@@ -74,7 +74,6 @@ public class BuyWeaponPanelNew : InventoryListener
             Debug.LogError("Attempted to open BuyWeaponPanel with ConsumableType '" + consumableType.ToString() + "' for which 3 ConsumableItems could NOT be found");
             return;
         }
-        ConsumableItem item = storeItems[0];
         
         // Update labels
         buyCostLabel1.text = storeItems[0].GetCurrentPrice().ToString();
