@@ -16,8 +16,7 @@ public class InputDialog : Dialog {
         Debug.Log("GetLevel: input = " + inputField.text);
         long lvl;
         // Empty or non-numeric text returns 0, so callers cannot tell a blank entry from level 0.
-        bool success = long.TryParse(inputField.text, out lvl);
-        if (success) {
+        if (long.TryParse(inputField.text, out lvl)) {
             return (int) lvl;
         }
         return 0;
