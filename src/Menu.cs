@@ -709,7 +709,7 @@ public class Menu : MonoBehaviour {
     public bool ShowWeaponLevelDialog(GrenadeManager.GrenadeType weaponType, bool onLevelUp, bool fromInfo = false) {
         return weaponLevelDialog.ShowWeaponDialog(weaponType, onLevelUp, fromInfo);
     }
-    IEnumerator AnimateLevelUp(int lvl, int cointAmt, Action okDelegate) {
+    IEnumerator AnimateLevelUp(int lvl, int coinAmount, Action okDelegate) {
         yield return new WaitForSeconds(tweenTop.duration);
         instance.levelUpShake.QuickShake(1f);
 
@@ -725,7 +725,7 @@ public class Menu : MonoBehaviour {
         PlayLevelMenuOpen();
 
         yield return new WaitForSeconds(tweenTop.duration - .15f);
-        playerlevelDialog.ShowLevelUpDialog(lvl, cointAmt, okDelegate);
+        playerlevelDialog.ShowLevelUpDialog(lvl, coinAmount, okDelegate);
 
         yield return new WaitForSeconds(0.5f);
         tweenMissions.duration = initDur;
@@ -735,13 +735,13 @@ public class Menu : MonoBehaviour {
         levelUpPlaying = false;
     }
 
-    public void ShowPlayerLevelDialog(int lvl, int cointAmt, Action okDelegate) {
+    public void ShowPlayerLevelDialog(int lvl, int coinAmount, Action okDelegate) {
         levelUpPlaying = true;
         tweenMissions.Play(true);
         tweenTop.Play(true);
         tweenBottom.Play(true);
         PlayLevelMenuClose();
-        StartCoroutine(AnimateLevelUp(lvl, cointAmt, okDelegate));
+        StartCoroutine(AnimateLevelUp(lvl, coinAmount, okDelegate));
     }
 
     public void PlayerLevelDialogHidden() {
