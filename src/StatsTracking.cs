@@ -216,19 +216,19 @@ public class StatsTracking : MonoBehaviour
 	/// otherwise the result is "previous-next", e.g. 7 with playTimeMinuteBuckets gives "6-8". An
 	/// empty array gives string.Empty.
 	/// </summary>
-	public static string ToRange(int i, int[] rangeDelimits)
+	public static string ToRange(int value, int[] rangeDelimits)
 	{
 		for(int j = 0; j < rangeDelimits.Length; j++)
 		{
-			if(i < rangeDelimits[j] && j == 0)
+			if(value < rangeDelimits[j] && j == 0)
 			{
 				return ("0-" + rangeDelimits[j]);
 			}
 			
-			if(j == rangeDelimits.Length - 1 && i >= rangeDelimits[j])
+			if(j == rangeDelimits.Length - 1 && value >= rangeDelimits[j])
 				return (">" + rangeDelimits[rangeDelimits.Length -1] );
 			
-			if(i < rangeDelimits[j])
+			if(value < rangeDelimits[j])
 			{
 				return rangeDelimits[j-1] + "-" + rangeDelimits[j];
 			}
@@ -239,19 +239,19 @@ public class StatsTracking : MonoBehaviour
 	/// <summary>
 	/// Returns the lower bound of the bucket that ToRange would report, e.g. 7 gives 6.
 	/// </summary>
-	public static int ToNumericRangeBottom(int i, int[] rangeDelimits)
+	public static int ToNumericRangeBottom(int value, int[] rangeDelimits)
 	{
 		for(int j = 0; j < rangeDelimits.Length; j++)
 		{
-			if(i < rangeDelimits[j] && j == 0)
+			if(value < rangeDelimits[j] && j == 0)
 			{
 				return 0;
 			}
 			
-			if(j == rangeDelimits.Length - 1 && i >= rangeDelimits[j])
+			if(j == rangeDelimits.Length - 1 && value >= rangeDelimits[j])
 				return rangeDelimits[rangeDelimits.Length -1] ;
 			
-			if(i < rangeDelimits[j])
+			if(value < rangeDelimits[j])
 			{
 				return rangeDelimits[j-1];
 			}
@@ -259,19 +259,19 @@ public class StatsTracking : MonoBehaviour
 		return 0;
 	}
 	
-	public static string ToRange(double i, double[] rangeDelimits)
+	public static string ToRange(double value, double[] rangeDelimits)
 	{
 		for(int j = 0; j < rangeDelimits.Length; j++)
 		{
-			if(i < rangeDelimits[j] && j == 0)
+			if(value < rangeDelimits[j] && j == 0)
 			{
 				return ("0-" + rangeDelimits[j]);
 			}
 			
-			if(j == rangeDelimits.Length - 1 && i >= rangeDelimits[j])
+			if(j == rangeDelimits.Length - 1 && value >= rangeDelimits[j])
 				return (">" + rangeDelimits[rangeDelimits.Length -1] );
 			
-			if(i < rangeDelimits[j])
+			if(value < rangeDelimits[j])
 			{
 				return rangeDelimits[j-1] + "-" + rangeDelimits[j];
 			}
