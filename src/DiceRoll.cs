@@ -77,12 +77,12 @@ public class DiceRoll<T> : IEnumerable, IEnumerable<KeyValuePair<float, T>>
             throw new ArgumentException("weight must not be <= 0.0");
         }
         // With duplicate outcomes only the first match is reweighted.
-        int num = this.outcomes.IndexOf(outcome);
-        if (num == -1)
+        int index = this.outcomes.IndexOf(outcome);
+        if (index == -1)
         {
             throw new ArgumentException("outcome not found");
         }
-        this.weights[num] = weight;
+        this.weights[index] = weight;
         // The sum is recomputed from scratch rather than adjusted, so float drift does not build
         // up.
         this.weightsSum = 0f;
@@ -100,17 +100,17 @@ public class DiceRoll<T> : IEnumerable, IEnumerable<KeyValuePair<float, T>>
         }
         // Example: weights 1 and 3 make a sum of 4; a value of 0.5 gives 2, which is above 1 but
         // at most 4, so the second outcome wins.
-        float num = UnityEngine.Random.value * this.weightsSum;
-        float num2 = 0f;
+        float roll = UnityEngine.Random.value * this.weightsSum;
+        float weightBelow = 0f;
         for (int i = 0; i < this.weights.Count; i++)
         {
-            if (num <= num2 + this.weights[i])
+            if (roll <= weightBelow + this.weights[i])
             {
                 return this.outcomes[i];
             }
-            num2 += this.weights[i];
+            weightBelow += this.weights[i];
         }
-        // Reached only when float rounding leaves num above the running total.
+        // Reached only when float rounding leaves roll above the running total.
         return this.outcomes[this.outcomes.Count - 1];
     }
 
