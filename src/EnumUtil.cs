@@ -13,14 +13,14 @@ public static class EnumUtil
             parsedValue = EnumUtil.GetAnyValue<TEnum>();
             return false;
         }
-        parsedValue = (TEnum)((object)Enum.Parse(typeof(TEnum), stringValue));
+        parsedValue = (TEnum)Enum.Parse(typeof(TEnum), stringValue);
         return true;
     }
 
     public static TEnum GetAnyValue<TEnum>()
     {
         Array values = Enum.GetValues(typeof(TEnum));
-        return (TEnum)((object)values.GetValue(0));
+        return (TEnum)values.GetValue(0);
     }
 
     /// <summary>
@@ -32,8 +32,8 @@ public static class EnumUtil
         Array values = Enum.GetValues(typeof(TEnum));
         if (values.Length > intVal)
         {
-            return (TEnum)((object)values.GetValue(intVal));
+            return (TEnum)values.GetValue(intVal);
         }
-        return (TEnum)((object)values.GetValue(0));
+        return (TEnum)values.GetValue(0);
     }
 }
