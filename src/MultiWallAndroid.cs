@@ -30,8 +30,8 @@ public class MultiWallAndroid : OfferwallProvider
 	
 	public static MultiWallAndroid instance;
 	
-	private AndroidJavaClass jccxt;
-	private AndroidJavaObject jocxt;
+	private AndroidJavaClass unityPlayerClass;
+	private AndroidJavaObject currentActivity;
 	
 	private AndroidJavaObject currencyManager;
 	
@@ -76,8 +76,8 @@ public class MultiWallAndroid : OfferwallProvider
 		}
 		
 		
-		jccxt = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		jocxt = jccxt.GetStatic<AndroidJavaObject>("currentActivity");
+		unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 		
 		FetchSettings fetch = FetchSettings.GetInstance;
 		
@@ -88,7 +88,7 @@ public class MultiWallAndroid : OfferwallProvider
 		Debug.Log("MultiWallAndroid: Initialize CurrencyManager");
 		// AndroidJavaObject matches the Java constructor by argument count, order and types, so
 		// these arguments must keep their sequence.
-		currencyManager = new AndroidJavaObject("com.brinerex.currency.CurrencyManager", jocxt,
+		currencyManager = new AndroidJavaObject("com.brinerex.currency.CurrencyManager", currentActivity,
 			
 			GAMEOBJECT_NAME, GAMEOBJECT_METHOD,
 			
@@ -136,7 +136,7 @@ public class MultiWallAndroid : OfferwallProvider
 		string flurryPaid = fetch.GetSetting<int>(500, "AndroidAds", "FlurryOfferRewardPaid").ToString();
 		
 		AndroidJavaObject wallManager = new AndroidJavaObject("com.brinerex.unityplugin.multiwall.WallManager",
-			joinedOrder, udid, jocxt, flurryFree, flurryPaid, "Coins", GameConstants.FLURRY_KEY(),
+			joinedOrder, udid, currentActivity, flurryFree, flurryPaid, "Coins", GameConstants.FLURRY_KEY(),
 			AARKI_APP, TAPJOY_APP);
 	}
 	
