@@ -164,7 +164,7 @@ public class SocialManager : MonoBehaviour
 			KeychainPrefs.Save();
 		}
 
-		string t = FacebookCombo.getAccessToken();
+		string accessToken = FacebookCombo.getAccessToken();
 
 		if(actionOnLogin != null)
 			actionOnLogin();
@@ -455,15 +455,15 @@ public class SocialManager : MonoBehaviour
 			
 			// A null result passes this cast and returns at the check below. Any other
 			// non-dictionary type makes the explicit cast throw.
-			System.Collections.IDictionary obj = (System.Collections.IDictionary) result;
+			System.Collections.IDictionary profile = (System.Collections.IDictionary) result;
 			string gender = null;
 			int? age = null;
 			
-			if(obj==null)
+			if(profile==null)
 				return;
 			
-			if(obj.Contains("gender")){
-				string newGend = (string)obj["gender"];
+			if(profile.Contains("gender")){
+				string newGend = (string)profile["gender"];
 				
 				if(newGend == "male")
 					gender = "m";
@@ -471,8 +471,8 @@ public class SocialManager : MonoBehaviour
 					gender = "f";
 			}
 			
-			if(obj.Contains("birthday")){
-				string bday = (string)obj["birthday"];
+			if(profile.Contains("birthday")){
+				string bday = (string)profile["birthday"];
 				DateTime now = DateTime.Now;
 				
 				DateTime? parsedDate = UtilScript.ParseFBDate(bday);
@@ -488,8 +488,8 @@ public class SocialManager : MonoBehaviour
 			
 			// On a missing key, the non-generic dictionary indexer gives null, and appending
 			// string.Empty turns that into "". The empty-id check below then logs out.
-			myFbID = obj["id"]+(string.Empty);
-			myFbName = obj["name"]+(string.Empty);
+			myFbID = profile["id"]+(string.Empty);
+			myFbName = profile["name"]+(string.Empty);
 			Debug.Log("MY FACEBOOK ID = "+myFbID + ", name = " + myFbName);
 			if(string.IsNullOrEmpty(myFbID))
 			{
@@ -576,12 +576,12 @@ public class SocialManager : MonoBehaviour
 		}
 		
 		string msg = "Nobody likes Streakin' alone!  Join in the fun, download Streaker today!";
-		string qparams = "apprequests";
+		string dialogType = "apprequests";
 		Dictionary<string, string> invParams = new Dictionary<string, string>();
 		invParams.Add("message", msg);
 		invParams.Add("filters", "app_non_users");
 		
-		FacebookCombo.showDialog(qparams, invParams);
+		FacebookCombo.showDialog(dialogType, invParams);
 	}
 	
 	public void DoFacebookLogin()
