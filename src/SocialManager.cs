@@ -118,7 +118,7 @@ public class SocialManager : MonoBehaviour
 	}
 	
 	public bool FacebookRewardEnabled(){
-		return (int)GameParameters.gemsForConnectEnabled == 1;
+		return (int)GameParameters.gemsForConnectEnabled == GameParameters.Bool.True;
 	}
 	
 	/// <summary>
