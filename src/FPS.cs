@@ -38,10 +38,10 @@ public class FPS : MonoBehaviour
         // 50, while a paused game adds 0.
         this.accum += Time.deltaTime > 0f ? Time.timeScale / Time.deltaTime : 0f;
         this.frames++;
-        if ((double)this.timeleft <= 0.0)
+        if (this.timeleft <= 0f)
         {
             // Takes the mean of the per-frame rates, rounded to one decimal place.
-            this.totalFPS = Math.Round((double)((double)this.accum / (double)this.frames), 1);
+            this.totalFPS = Math.Round((double)this.accum / this.frames, 1);
             this.timeleft = this.updateInterval;
             this.accum = 0f;
             this.frames = 0;
