@@ -12,7 +12,7 @@ public class MeshMemManager : MonoBehaviour
 
     private Dictionary<string, Mesh> meshNameToMesh = new Dictionary<string, Mesh>();
 
-    private Dictionary<MeshManageObject, string> gameObjectToMeshName = new Dictionary<MeshManageObject, string>();
+    private Dictionary<MeshManageObject, string> meshObjectToMeshName = new Dictionary<MeshManageObject, string>();
 
     private void Awake()
     {
@@ -21,13 +21,13 @@ public class MeshMemManager : MonoBehaviour
 
     public void RegisterMesh(MeshManageObject meshObject)
     {
-        MeshFilter component = meshObject.GetComponent<MeshFilter>();
+        MeshFilter filter = meshObject.GetComponent<MeshFilter>();
         // Only the first object registered under a mesh name stores a clone and is recorded; later
         // objects with the same name are ignored.
-        if (!this.meshNameToMesh.ContainsKey(component.mesh.name))
+        if (!this.meshNameToMesh.ContainsKey(filter.mesh.name))
         {
-            this.meshNameToMesh.Add(component.mesh.name, UnityEngine.Object.Instantiate(component.mesh) as Mesh);
-            this.gameObjectToMeshName.Add(meshObject, component.mesh.name);
+            this.meshNameToMesh.Add(filter.mesh.name, UnityEngine.Object.Instantiate(filter.mesh) as Mesh);
+            this.meshObjectToMeshName.Add(meshObject, filter.mesh.name);
         }
     }
 
@@ -50,9 +50,9 @@ public class MeshMemManager : MonoBehaviour
     /// </summary>
     public void ClearUnusedMeshes(MeshManageObject objectToRemove)
     {
-        if (this.gameObjectToMeshName.ContainsKey(objectToRemove))
+        if (this.meshObjectToMeshName.ContainsKey(objectToRemove))
         {
-            this.gameObjectToMeshName.Remove(objectToRemove);
+            this.meshObjectToMeshName.Remove(objectToRemove);
         }
         if (this.meshNameToMesh.ContainsKey(objectToRemove.meshName))
         {
