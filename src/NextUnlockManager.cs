@@ -80,8 +80,8 @@ public class NextUnlockManager : MonoBehaviour {
     /// Moves the shared head into the level-up dialog. PlayerLevelDialog.DoOkClick moves it back
     /// under this object.
     /// </summary>
-    public void ShowLevelUpReward(Transform prnt, Vector3 pos) {
-        head.transform.parent = prnt;
+    public void ShowLevelUpReward(Transform parent, Vector3 pos) {
+        head.transform.parent = parent;
 	    head.transform.localPosition = pos;
     }
 
@@ -155,13 +155,13 @@ public class NextUnlockManager : MonoBehaviour {
     /// Above 2 with a last decimal digit of 1, so 11, 21 and 101 qualify but 1 does not.
     /// </summary>
     public bool UnlockedGem (int level) {
-        if (level > 2 && GetLastDigitString(level) == '1') {
+        if (level > 2 && GetLastDigit(level) == '1') {
             return true;
         }
         return false;
     }
 
-    char GetLastDigitString(int number) {
+    char GetLastDigit(int number) {
         string str = number.ToString();
         return str[str.Length-1];
     }
