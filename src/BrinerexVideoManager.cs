@@ -18,7 +18,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 
 	public static BrinerexVideoManager instance;
 
-	FyberHandler adColony;
+	FyberHandler fyberHandler;
 
 	static Action nn;
 
@@ -52,21 +52,21 @@ public class BrinerexVideoManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator Start() 
 	{ 
-		adColony = gameObject.GetComponent<FyberHandler>();
-		if(adColony == null)
+		fyberHandler = gameObject.GetComponent<FyberHandler>();
+		if(fyberHandler == null)
 		{
-			adColony = gameObject.AddComponent<FyberHandler>();
+			fyberHandler = gameObject.AddComponent<FyberHandler>();
 		}
 		FyberHandler.videoCompleted += VideoCompleted;
 		
 		// This key must match the strings GetVideoOrder returns. An order entry without a handler
 		// throws KeyNotFoundException in the lookups below.
-		nameToHandler.Add("Fyber", adColony);
+		nameToHandler.Add("Fyber", fyberHandler);
 		// Only ADCOLONY is mapped, to the FyberHandler. ShowVideoFrom with any other provider
 		// throws KeyNotFoundException.
-		typeToHandler.Add(VideoProvider.ADCOLONY, adColony);
+		typeToHandler.Add(VideoProvider.ADCOLONY, fyberHandler);
 
-		foreach(AbstractVideoHandler avh in new[] { adColony }) {
+		foreach(AbstractVideoHandler avh in new[] { fyberHandler }) {
 			avh.NonRewardedVideoFinishedPlaying += delegate() {
 				videoInterstitialFinished();
 			};
@@ -174,7 +174,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 	}
 	
 	public void RequestVideo() {
-		foreach(AbstractVideoHandler avh in new[] { adColony }) {
+		foreach(AbstractVideoHandler avh in new[] { fyberHandler }) {
 			if (avh.ApiKeysConfigured && !avh.HasVideos()) {
 				avh.RequestVideo();
 			}
@@ -185,7 +185,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 	}
 	
 	public void RequestVideoOnly() {
-		foreach(AbstractVideoHandler avh in new[] { adColony }) {
+		foreach(AbstractVideoHandler avh in new[] { fyberHandler }) {
 			if (avh.ApiKeysConfigured && !avh.HasVideos()) {
 				avh.RequestVideo();
 			}
@@ -199,7 +199,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 	}
 
 	public void RequestNonRewardedOnly() {
-		foreach(AbstractVideoHandler avh in new[] { adColony }) {
+		foreach(AbstractVideoHandler avh in new[] { fyberHandler }) {
 			if (avh.SupportsNonRewardedVideos() && !avh.HasNonRewardedVideos()) {
 				avh.RequestNonRewardedVideo();
 			}
@@ -218,7 +218,7 @@ public class BrinerexVideoManager : MonoBehaviour {
 	public void RequestVideoFrom(VideoProvider provider) {
         if (provider == VideoProvider.FYBER)
         {
-            adColony.RequestVideo();
+            fyberHandler.RequestVideo();
         }
 	}
 	#pragma warning restore
@@ -230,8 +230,6 @@ public class BrinerexVideoManager : MonoBehaviour {
 	/// The order is fixed to the single entry "Fyber". Each entry must be a key in nameToHandler.
 	/// </summary>
 	private List<string> GetVideoOrder() {
-		FetchSettings paService = FetchSettings.GetInstance;
-
 		List<string> videoOrder = new List<string>() ;
 		videoOrder.Add("Fyber");
 		return videoOrder;
