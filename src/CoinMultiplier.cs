@@ -29,7 +29,7 @@ public class CoinMultiplier : MonoBehaviour
         InvokeRepeating("UpdateLabel", 1f, 1f);
         
         // The offer button shows only when the game parameter equals 1.
-        showButton = ((int)GameParameters.showInGameVideoButton == 1);
+        showButton = ((int)GameParameters.showInGameVideoButton == GameParameters.Bool.True);
         if (!showButton)
         {
             earnMore.SetActive(false);
