@@ -187,7 +187,7 @@ public class FyberHandler : AbstractVideoHandler {
         Debug.Log ("[FyberHandler] - RequestVideo...");
 
         LogVideoRequest();
-        sponsorPayPlugin.RequestBrandEngageOffers((string)null, true);
+        sponsorPayPlugin.RequestBrandEngageOffers(null, true);
     }
 
     public override void RequestNonRewardedVideo()
