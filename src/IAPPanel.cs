@@ -110,8 +110,8 @@ public class IAPPanel : MenuModalDialog
 				doubleCoinsButton.MakeEarnCoinsButton();
 			} else {
 				doubleCoinsBoughtLabel.text = "BOUGHT";	
-				var set = GetIAPProducts(DOUBLE_COINS_SUBCATEGORY);
-				doubleCoinsProduct = set[0];
+				var doubleCoinsProducts = GetIAPProducts(DOUBLE_COINS_SUBCATEGORY);
+				doubleCoinsProduct = doubleCoinsProducts[0];
 				this.doubleCoinsButton.SetIAPProduct(this.doubleCoinsProduct);
 			}
 		}
@@ -180,7 +180,7 @@ public class IAPPanel : MenuModalDialog
 
     void OnDebugPress()
     {
-		InventoryManager.instance.AddItemCount((InventoryManager.ComsumableType)InventoryManager.CurrencyType.Coins, 1000, InventoryManager.TransactionType.Earned);
+		InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Coins, 1000, InventoryManager.TransactionType.Earned);
     }
 
     /// <summary>
