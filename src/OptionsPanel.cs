@@ -31,16 +31,16 @@ public class OptionsPanel : Dialog {
 	
 	IEnumerator OnLogout () {
 		UtilScript.Log("FBGiftingPanel.OnLogout()");
-		int i = 0;
+		int rounds = 0;
 		// Polls for the disconnect for at most 20 rounds of 10 frames (200 frames). Cleanup then
 		// runs whether or not the session ended.
-		while (SocialManager.instance.IsConnectedToFB() && i < 20) {
-			int x = 0;
-			while (x < 10) {
+		while (SocialManager.instance.IsConnectedToFB() && rounds < 20) {
+			int frames = 0;
+			while (frames < 10) {
 				yield return new WaitForEndOfFrame();
-				x++;
+				frames++;
 			}
-			i++;
+			rounds++;
 		}
 		UtilScript.Log("FBGiftingPanel.OnLogout() - clear requests");
 		FBGiftingManager.instance.ClearRequests();
