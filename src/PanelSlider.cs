@@ -27,12 +27,12 @@ public class PanelSlider : MonoBehaviour {
 	/// </summary>
 	public void ToggleSlide () {
 		
-		bool bring = !isIn;
+		bool bringIn = !isIn;
 		if (syncWith != null) {
-			bring = !syncWith.isIn;
+			bringIn = !syncWith.isIn;
 		}
 		
-		if (bring) {
+		if (bringIn) {
 			BringIn();
 		} else {
 			BringOut();
