@@ -103,8 +103,8 @@ public class AdPlgImpl : MonoBehaviour
 	public object SetData(object data){
 		// Expects "key:value". The value is everything after the first colon, so "lvl:3:x" saves
 		// "3:x" under "lvl"; input with no colon throws.
-		string[] tmpData = ((string)data).Split (new char[] {':'}, 2);
-		PlayerPrefs.SetString(tmpData[0], tmpData[1]);
+		string[] keyAndValue = ((string)data).Split (new char[] {':'}, 2);
+		PlayerPrefs.SetString(keyAndValue[0], keyAndValue[1]);
 		return null;
 	}
 
