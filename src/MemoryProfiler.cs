@@ -61,174 +61,174 @@ public class MemoryProfiler : MonoBehaviour
 
     private void PrintSounds()
     {
-        SortedList sortedList = new SortedList();
-        List<MemoryProfiler.MemoryItem> list = new List<MemoryProfiler.MemoryItem>();
-        int num = 0;
-        int num2 = 0;
+        SortedList clipNames = new SortedList();
+        List<MemoryProfiler.MemoryItem> items = new List<MemoryProfiler.MemoryItem>();
+        int count = 0;
+        int totalKb = 0;
         // Only the first AudioSource on each GameObject is examined.
-        GameObject[] array = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
-        foreach (GameObject gameObject in array)
+        GameObject[] allObjects = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
+        foreach (GameObject go in allObjects)
         {
-            AudioSource component = gameObject.GetComponent<AudioSource>();
-            if (component != null)
+            AudioSource audioSource = go.GetComponent<AudioSource>();
+            if (audioSource != null)
             {
-                AudioClip clip = component.clip;
+                AudioClip clip = audioSource.clip;
                 // The SortedList serves as a set of clip names, so each name is listed once.
-                if (clip != null && sortedList.IndexOfKey(clip.name) < 0)
+                if (clip != null && clipNames.IndexOfKey(clip.name) < 0)
                 {
-                    float num3 = 0f;
-                    num++;
+                    float sizeKb = 0f;
+                    count++;
                     string desc = string.Concat(new object[]
                     {
-                        num3,
+                        sizeKb,
                         "kb, ",
                         clip.name
                     });
-                    sortedList.Add(clip.name, clip.name);
-                    list.Add(new MemoryProfiler.MemoryItem(num3, desc));
+                    clipNames.Add(clip.name, clip.name);
+                    items.Add(new MemoryProfiler.MemoryItem(sizeKb, desc));
                 }
             }
         }
         // Every item here has size 0, so sorting by size imposes no order, and List.Sort is
         // unstable.
-        list.Sort();
-        foreach (MemoryProfiler.MemoryItem memoryItem in list)
+        items.Sort();
+        foreach (MemoryProfiler.MemoryItem memoryItem in items)
         {
             Debug.Log(memoryItem.desc);
         }
         Debug.Log(string.Concat(new object[]
         {
             "count = ",
-            num,
+            count,
             ", total kb:",
-            num2
+            totalKb
         }));
     }
 
     private void PrintTextures(bool activeOnly)
     {
-        SortedList sortedList = new SortedList();
-        List<MemoryProfiler.MemoryItem> list = new List<MemoryProfiler.MemoryItem>();
-        float num = 0f;
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = 0;
-        GameObject[] array = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
-        foreach (GameObject gameObject in array)
+        SortedList textureNames = new SortedList();
+        List<MemoryProfiler.MemoryItem> items = new List<MemoryProfiler.MemoryItem>();
+        float totalPixels = 0f;
+        int count = 0;
+        int visibleCount = 0;
+        int totalKb = 0;
+        GameObject[] allObjects = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
+        foreach (GameObject go in allObjects)
         {
             // With activeOnly set, inactive objects are skipped and only visible renderers are
             // listed; visible ones are still counted.
-            if (gameObject.active || !activeOnly)
+            if (go.active || !activeOnly)
             {
                 // Reading renderer.material gives each renderer its own material instance as a
                 // side effect.
-                if (gameObject.renderer != null && gameObject.renderer.material != null && gameObject.renderer.material.GetTexture("_MainTex") != null)
+                if (go.renderer != null && go.renderer.material != null && go.renderer.material.GetTexture("_MainTex") != null)
                 {
                     // Textures are deduplicated by name, so a texture shared by several renderers
                     // is listed and counted visible only for the first one found.
-                    if (sortedList.IndexOfKey(gameObject.renderer.material.GetTexture("_MainTex").name) < 0)
+                    if (textureNames.IndexOfKey(go.renderer.material.GetTexture("_MainTex").name) < 0)
                     {
-                        if (gameObject.renderer.isVisible)
+                        if (go.renderer.isVisible)
                         {
-                            num3++;
+                            visibleCount++;
                         }
-                        if ((activeOnly && gameObject.renderer.isVisible) || !activeOnly)
+                        if ((activeOnly && go.renderer.isVisible) || !activeOnly)
                         {
-                            float num5 = 0f;
-                            num2++;
+                            float sizeKb = 0f;
+                            count++;
                             string desc = string.Concat(new object[]
                             {
-                                num5,
+                                sizeKb,
                                 "kb, ",
-                                gameObject.renderer.material.mainTexture.width,
+                                go.renderer.material.mainTexture.width,
                                 "x",
-                                gameObject.renderer.material.mainTexture.height,
+                                go.renderer.material.mainTexture.height,
                                 " - ",
-                                gameObject.renderer.material.GetTexture("_MainTex").name,
+                                go.renderer.material.GetTexture("_MainTex").name,
                                 ", mat = ",
-                                gameObject.renderer.material.name,
+                                go.renderer.material.name,
                                 " (visible=",
-                                gameObject.renderer.isVisible,
+                                go.renderer.isVisible,
                                 "), shader: ",
-                                gameObject.renderer.material.shader.name
+                                go.renderer.material.shader.name
                             });
-                            sortedList.Add(gameObject.renderer.material.GetTexture("_MainTex").name, gameObject.renderer.material.GetTexture("_MainTex").name);
-                            list.Add(new MemoryProfiler.MemoryItem(num5, desc));
+                            textureNames.Add(go.renderer.material.GetTexture("_MainTex").name, go.renderer.material.GetTexture("_MainTex").name);
+                            items.Add(new MemoryProfiler.MemoryItem(sizeKb, desc));
                             // Pixel total sums width times height. Example: one 1024x1024 texture
                             // adds 1,048,576.
-                            num += (float)(gameObject.renderer.material.mainTexture.width * gameObject.renderer.material.mainTexture.height);
+                            totalPixels += go.renderer.material.mainTexture.width * go.renderer.material.mainTexture.height;
                         }
                     }
                 }
             }
         }
-        list.Sort();
-        foreach (MemoryProfiler.MemoryItem memoryItem in list)
+        items.Sort();
+        foreach (MemoryProfiler.MemoryItem memoryItem in items)
         {
             Debug.Log(memoryItem.desc);
         }
         Debug.Log(string.Concat(new object[]
         {
             "count = ",
-            num2,
+            count,
             ", total kb:",
-            num4,
+            totalKb,
             ", total pixels = ",
-            string.Format("{0:#,#}", num),
+            string.Format("{0:#,#}", totalPixels),
             "   (",
-            num,
+            totalPixels,
             ")"
         }));
-        Debug.Log("count visible = " + num3);
+        Debug.Log("count visible = " + visibleCount);
     }
 
     private void PrintMeshes()
     {
-        Dictionary<string, int> dictionary = new Dictionary<string, int>();
-        List<MemoryProfiler.MemoryItem> list = new List<MemoryProfiler.MemoryItem>();
-        int num = 0;
-        int num2 = 0;
-        GameObject[] array = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
-        foreach (GameObject gameObject in array)
+        Dictionary<string, int> countsByName = new Dictionary<string, int>();
+        List<MemoryProfiler.MemoryItem> items = new List<MemoryProfiler.MemoryItem>();
+        int count = 0;
+        int totalKb = 0;
+        GameObject[] allObjects = GameObject.FindObjectsOfType(typeof(GameObject)) as GameObject[];
+        foreach (GameObject go in allObjects)
         {
-            MeshFilter component = gameObject.GetComponent<MeshFilter>();
-            if (component != null)
+            MeshFilter meshFilter = go.GetComponent<MeshFilter>();
+            if (meshFilter != null)
             {
                 // Counts are keyed by the MeshFilter's GameObject name, not by the mesh asset
                 // name.
-                if (!dictionary.ContainsKey(component.name))
+                if (!countsByName.ContainsKey(meshFilter.name))
                 {
-                    dictionary.Add(component.name, 0);
+                    countsByName.Add(meshFilter.name, 0);
                 }
-                dictionary[component.name] = dictionary[component.name] + 1;
-                float num3 = 0f;
-                num++;
+                countsByName[meshFilter.name] = countsByName[meshFilter.name] + 1;
+                float sizeKb = 0f;
+                count++;
                 string desc = string.Concat(new object[]
                 {
-                    num3,
+                    sizeKb,
                     "kb, ",
-                    component.name
+                    meshFilter.name
                 });
-                list.Add(new MemoryProfiler.MemoryItem(num3, desc));
+                items.Add(new MemoryProfiler.MemoryItem(sizeKb, desc));
             }
         }
-        list.Sort();
-        foreach (MemoryProfiler.MemoryItem memoryItem in list)
+        items.Sort();
+        foreach (MemoryProfiler.MemoryItem memoryItem in items)
         {
             Debug.Log(memoryItem.desc);
         }
-        Debug.Log("Meshes found: " + num + ", total kb:" + num2);
+        Debug.Log("Meshes found: " + count + ", total kb:" + totalKb);
         // The first call only records a baseline. Names that vanished since the last snapshot are
         // not reported; only new names and changed counts are.
         if (this.lastMeshes != null)
         {
-            foreach (KeyValuePair<string, int> keyValuePair in dictionary)
+            foreach (KeyValuePair<string, int> keyValuePair in countsByName)
             {
                 if (!this.lastMeshes.ContainsKey(keyValuePair.Key))
                 {
                     Debug.Log("New mesh from last snapshot " + keyValuePair.Key);
                 }
-                else if (this.lastMeshes[keyValuePair.Key] != dictionary[keyValuePair.Key])
+                else if (this.lastMeshes[keyValuePair.Key] != countsByName[keyValuePair.Key])
                 {
                     Debug.Log(string.Concat(new object[]
                     {
@@ -237,12 +237,12 @@ public class MemoryProfiler : MonoBehaviour
                         ", was ",
                         this.lastMeshes[keyValuePair.Key],
                         ", is now ",
-                        dictionary[keyValuePair.Key]
+                        countsByName[keyValuePair.Key]
                     }));
                 }
             }
         }
-        this.lastMeshes = dictionary;
+        this.lastMeshes = countsByName;
     }
 
     /// <summary>
@@ -252,10 +252,10 @@ public class MemoryProfiler : MonoBehaviour
     private class MemoryItem : IComparable
     {
 
-        public MemoryItem(float s, string d)
+        public MemoryItem(float size, string desc)
         {
-            this.size = s;
-            this.desc = d;
+            this.size = size;
+            this.desc = desc;
         }
 
         public int CompareTo(object otherObj)
