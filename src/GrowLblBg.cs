@@ -20,7 +20,7 @@ public class GrowLblBg : MonoBehaviour
     private void Update()
     {
         // The sprite is resized only when the label width changes, not every frame.
-        if ((double)this.label.relativeSize.x != (double)this.prevLength)
+        if (this.label.relativeSize.x != this.prevLength)
         {
             // Empty text hides the background without resizing it; the next text shows it again.
             if (string.IsNullOrEmpty(this.label.text))
