@@ -43,12 +43,12 @@ public class GameCircleGamingServices : GamingServicesProvider {
 	}
 	
 	
-	private void serviceNotReadyEvent (string param) {
-		Debug.Log("GameCircle - serviceNotReadyEvent (" + param + ")");
+	private void serviceNotReadyEvent (string error) {
+		Debug.Log("GameCircle - serviceNotReadyEvent (" + error + ")");
 		serviceReady = false;
 		
 		// CANNOT_BIND disables leaderboards for the session. Any other failure retries after 5 s.
-		if (param == "CANNOT_BIND") {
+		if (error == "CANNOT_BIND") {
 			disabledBecauseDeviceNotSupported = true;
 		} else {
 			StartCoroutine(RetryAuthentication());
@@ -80,11 +80,11 @@ public class GameCircleGamingServices : GamingServicesProvider {
 				Authenticate, () => { /* do nothing */ }, false );
 		}
 		else {
-			ShowLead();
+			ShowLeaderboardsOverlay();
 		}
 	}
 	
-	private void ShowLead()
+	private void ShowLeaderboardsOverlay()
 	{
 		GameCircle.showLeaderboardsOverlay();
 	}
