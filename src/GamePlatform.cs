@@ -5,7 +5,7 @@ public class GamePlatform : MonoBehaviour {
 	/// <summary>
 	/// Static, not const, so it can be reassigned at runtime.
 	/// </summary>
-	public static String app_platform = "Google";
+	public static String app_platform = GameConstants.PLATFORM_GOOGLE;
 	
 	public const String playhaven_app = "";
 	public const String playhaven_secret = "";

@@ -20,7 +20,7 @@ public class GamingServicesManager : MonoBehaviour
 	{
 		instance = this;
 		
-		if("Amazon" == GameConstants.app_platform) {
+		if(GameConstants.PLATFORM_AMAZON == GameConstants.app_platform) {
 			provider = amazonProvider;
 		}
 		else {
