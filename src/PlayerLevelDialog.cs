@@ -28,13 +28,13 @@ public class PlayerLevelDialog : Dialog {
 		SoundManager.instance.PlaySoundFromResources("Sounds/GUI/SndGUI_level_up", audio, false, 1f, false, false, 1f);
 	}
 	
-	public bool ShowLevelUpDialog (int lvl, int cointAmt, System.Action okDelegate) {
+	public bool ShowLevelUpDialog (int lvl, int coinAmount, System.Action okDelegate) {
 		// Kept so DoOkClick restores the time scale the game had when the dialog opened.
 		timeScaleOnOpen = Time.timeScale;
 
 		this.okDelegate = okDelegate;
 		
-		wonCoinsLabel.text = cointAmt.ToString();
+		wonCoinsLabel.text = coinAmount.ToString();
 		unlockedLabel.text = string.Empty;
 		level = lvl;
 
@@ -69,7 +69,7 @@ public class PlayerLevelDialog : Dialog {
 		}
 
 		// This setting hides sharing whatever the unlock result.
-		if ((int)GameParameters.hideAllFB == 1) {
+		if (GameParameters.hideAllFB == GameParameters.Bool.True) {
 			NGUITools.SetActive (fbButton, false);
 		}
 
