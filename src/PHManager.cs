@@ -10,7 +10,7 @@ public class PHManager : MonoBehaviour
 	/// Starts as a no-op so a reward arriving before the game assigns a handler is dropped instead
 	/// of throwing on a null delegate.
 	/// </summary>
-	public static HandleReward RewardHandler = (string l, int v) => {};
+	public static HandleReward RewardHandler = (string name, int quantity) => {};
 
 	public enum VGPResult
 	{
@@ -20,7 +20,7 @@ public class PHManager : MonoBehaviour
 	}
 
 	public delegate void HandleVGP(string productIdentifier);	
-	public static HandleVGP VGPHandler = (string l) => {};
+	public static HandleVGP VGPHandler = (string productIdentifier) => {};
 
 	private static PHManager s_Instance = null;
 	/// <summary>
