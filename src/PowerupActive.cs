@@ -302,24 +302,24 @@ public class PowerupActive : InventoryListener {
 			powerup.Deactivate();
 		}
 		
-		int x = 0;
+		int slot = 0;
 
-		if (ElectricFence.instance.IsActive() && Hud.instance.powerupIndicators.Length >= x + 1 && InventoryManager.instance.GetItemCount(InventoryManager.ComsumableType.ElecFence) > 0) {
-			Hud.instance.powerupIndicators[x].SetSprite(elecFenceSpriteName, InventoryManager.ComsumableType.ElecFence);
-			x++;
+		if (ElectricFence.instance.IsActive() && Hud.instance.powerupIndicators.Length >= slot + 1 && InventoryManager.instance.GetItemCount(InventoryManager.ComsumableType.ElecFence) > 0) {
+			Hud.instance.powerupIndicators[slot].SetSprite(elecFenceSpriteName, InventoryManager.ComsumableType.ElecFence);
+			slot++;
 		}
 
-		if (MalletManagerFix.instance.currMalletType == Mallet.MalletType.Big && Hud.instance.powerupIndicators.Length >= x + 1 && InventoryManager.instance.GetItemCount(InventoryManager.ComsumableType.Mallets) > 0) {
-			Hud.instance.powerupIndicators[x].SetSprite(thorHammerSpriteName, InventoryManager.ComsumableType.Mallets);
-			x++;
+		if (MalletManagerFix.instance.currMalletType == Mallet.MalletType.Big && Hud.instance.powerupIndicators.Length >= slot + 1 && InventoryManager.instance.GetItemCount(InventoryManager.ComsumableType.Mallets) > 0) {
+			Hud.instance.powerupIndicators[slot].SetSprite(thorHammerSpriteName, InventoryManager.ComsumableType.Mallets);
+			slot++;
 		}
 
 		foreach (KeyValuePair<InventoryManager.ComsumableType, PowerupActive> powerupButton in powerupButtons){
 			// Skips a destroyed button; labels for later entries are still updated.
 			if (powerupButton.Value == null){continue;}
-			PowerupActive p = powerupButton.Value.GetComponent<PowerupActive>();
-			if(p.remainingLabel != null){
-				p.remainingLabel.text = InventoryManager.instance.GetItemCount(powerupButton.Key).ToString();
+			PowerupActive button = powerupButton.Value.GetComponent<PowerupActive>();
+			if(button.remainingLabel != null){
+				button.remainingLabel.text = InventoryManager.instance.GetItemCount(powerupButton.Key).ToString();
 			}
 		}
 	}
