@@ -111,7 +111,7 @@ public class Truck : MonoBehaviour {
 		while(Time.time < startTime + timeoutLength){
 			yield return new WaitForSeconds(0.1f);
 			
-			// The cast truncates, so a remote value below 1 counts as not yet downloaded.
+			// A remote value of 0 or below counts as not yet downloaded.
 			if((int)GameParameters.coinStartValue > 0){
 				InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Coins,
 					(int)GameParameters.coinStartValue, InventoryManager.TransactionType.Earned);
@@ -157,10 +157,10 @@ public class Truck : MonoBehaviour {
 	private IEnumerator GradualHealToMax() {
 		isRepairing = true;
 		int maxHealth = (int)GameParameters.truckHitPoints;
-		float startHealth = health;
-		while(startHealth < maxHealth) {
-			startHealth += Time.deltaTime * 5;
-			Hud.UpdateHealth(startHealth / maxHealth);
+		float shownHealth = health;
+		while(shownHealth < maxHealth) {
+			shownHealth += Time.deltaTime * 5;
+			Hud.UpdateHealth(shownHealth / maxHealth);
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 		
@@ -173,8 +173,8 @@ public class Truck : MonoBehaviour {
 		return health==(int)GameParameters.truckHitPoints;
 	}
 	
-	public void SetHealth(int h) {
-		health = h;
+	public void SetHealth(int newHealth) {
+		health = newHealth;
 		Hud.UpdateHealth((float)health/(int)GameParameters.truckHitPoints);
 	}
 	
@@ -320,7 +320,7 @@ public class Truck : MonoBehaviour {
 			
 			// Sent once per Truck, on Google builds only, once the controller's distance exceeds
 			// 2000.
-			if(!sentTapjoyScoreEvent && "Google" == GameConstants.app_platform && GameController.instance.distance > 2000) {
+			if(!sentTapjoyScoreEvent && GameConstants.PLATFORM_GOOGLE == GameConstants.app_platform && GameController.instance.distance > 2000) {
 				sentTapjoyScoreEvent = true;
 				
 				TapjoyPlugin.ActionComplete("YOUR_TAPJOY_DISTANCE_ACTION_ID");
@@ -364,8 +364,8 @@ public class Truck : MonoBehaviour {
 		}
 	}
 	
-	public void EnableSounds(bool enabl) {
-		if(enabl) audio.Play();
+	public void EnableSounds(bool enable) {
+		if(enable) audio.Play();
 		else audio.Stop();
 	}
 	
