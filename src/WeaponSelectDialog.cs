@@ -274,7 +274,7 @@ public class WeaponSelectDialog : Dialog
 		InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Bucks, -upgradeDisplay.GetUpgradePriceRubies(), InventoryManager.TransactionType.Spent);
 		GrenadeUpgrade upgrade = upgradeDisplay.GetUpgradeDetails();
 		string itemKey = "BoughtWeaponUgrade_" + currentWeaponButton.grenadeType.ToString() + "_" + (upgrade.GetCurrentLevel() + 1);
-		Yerdy.PurchasedItem(itemKey, "Rubies", Mathf.Abs((int)upgradeDisplay.GetUpgradePriceRubies()), false);
+		Yerdy.PurchasedItem(itemKey, "Rubies", Mathf.Abs(upgradeDisplay.GetUpgradePriceRubies()), false);
 		PlayBuySound();
 		
 		StartCoroutine(DoUpgrade(upgrade));
@@ -350,7 +350,7 @@ public class WeaponSelectDialog : Dialog
 		InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Bucks, -upgradeDisplay.GetUpgradeDetails().unlockPrice, 
 			InventoryManager.TransactionType.Spent);
 		string itemKey = "BoughtWeaponUnlock_" + currentWeaponButton.grenadeType.ToString();
-		Yerdy.PurchasedItem(itemKey, "Rubies", Mathf.Abs((int)upgradeDisplay.GetUpgradeDetails().unlockPrice), false);
+		Yerdy.PurchasedItem(itemKey, "Rubies", Mathf.Abs(upgradeDisplay.GetUpgradeDetails().unlockPrice), false);
 		PlayBuySound();
 		
 		OnCenterFinished(currentWeaponButton.gameObject);
@@ -373,10 +373,10 @@ public class WeaponSelectDialog : Dialog
 			return true;
 		}
 
-		InventoryManager.ComsumableType pType = item.currencyUsed;
-		int inventItemCount = InventoryManager.instance.GetItemCount(pType);
+		InventoryManager.ComsumableType currency = item.currencyUsed;
+		int balance = InventoryManager.instance.GetItemCount(currency);
 
-		return inventItemCount >= item.GetCurrentPrice();
+		return balance >= item.GetCurrentPrice();
 	}
 	
 	public void SelectClicked() {
