@@ -11,7 +11,7 @@ public class Explosion : MonoBehaviour {
 		transform.position = pos;
 		gameObject.SetActive(true);
 		if (!string.IsNullOrEmpty(sound)) {
-			SoundManager.instance.PlaySoundFromResourcesDelayed(sound, (AudioSource)null, soundDelay, false, 1f);
+			SoundManager.instance.PlaySoundFromResourcesDelayed(sound, null, soundDelay, false, 1f);
 		}
 		Invoke("Hide", duration);
 	}
