@@ -26,10 +26,10 @@ public class ElectricFence : MonoBehaviour {
 	// Turning an active fence off takes its indicator off the HUD.
 	public static void Reset() {
 		if (instance == null) return;
-		bool was = instance.active;
+		bool wasActive = instance.active;
 		instance.active = false;
 		if (instance.fenceModel != null) instance.fenceModel.SetActive(false);
-		if (was) PowerupActive.Refresh();
+		if (wasActive) PowerupActive.Refresh();
 	}
 
 	public void Zap(EnemyCharacter bear) {
