@@ -31,11 +31,11 @@ public class GrenadeUpgradeDisplay : MonoBehaviour {
 	/// Weapons without levels show nothing; at the top level the button goes.
 	/// </summary>
 	public void UpdateDisplay() {
-		bool levels = upgrade != null && upgrade.levelKills.Length > 0;
-		SetText(levelLabel, levels ? "LEVEL " + upgrade.GetCurrentLevel() : string.Empty);
-		SetText(progressLabel, !levels ? string.Empty : upgrade.IsMaxLevel() ? "MAX LEVEL" : upgrade.KillsNeededToLevel() + " kills to next level");
+		bool hasLevels = upgrade != null && upgrade.levelKills.Length > 0;
+		SetText(levelLabel, hasLevels ? "LEVEL " + upgrade.GetCurrentLevel() : string.Empty);
+		SetText(progressLabel, !hasLevels ? string.Empty : upgrade.IsMaxLevel() ? "MAX LEVEL" : upgrade.KillsNeededToLevel() + " kills to next level");
 		SetText(priceLabel, GetUpgradePriceRubies().ToString());
-		if (upgradeButton != null) NGUITools.SetActive(upgradeButton, showUpgradeButton && levels && !upgrade.IsMaxLevel());
+		if (upgradeButton != null) NGUITools.SetActive(upgradeButton, showUpgradeButton && hasLevels && !upgrade.IsMaxLevel());
 	}
 
 	static void SetText(UILabel label, string text) {
