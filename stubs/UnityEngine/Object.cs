@@ -50,8 +50,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Runtime.Clone(original, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			Object o = Runtime.Clone(original, t => { t.position = position; t.rotation = rotation; });
-			return o;
+			return Runtime.Clone(original, t => { t.position = position; t.rotation = rotation; });
 		}
 
 		public static Object FindObjectOfType(Type type)
