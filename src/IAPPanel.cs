@@ -180,7 +180,7 @@ public class IAPPanel : MenuModalDialog
 
     void OnDebugPress()
     {
-		InventoryManager.instance.AddItemCount(InventoryManager.ComsumableType.Coins, 1000, InventoryManager.TransactionType.Earned);
+		InventoryManager.instance.AddItemCount((InventoryManager.ComsumableType)InventoryManager.CurrencyType.Coins, 1000, InventoryManager.TransactionType.Earned);
     }
 
     /// <summary>

@@ -159,12 +159,12 @@ public class InAppPurchaseGoogle : InAppPurchaseProvider
 		
 		
 		
-		Dictionary<string,StoreItem> productList = StoreManager.instance.GetProductList();
+		Dictionary<string,StoreItem> someDict = StoreManager.instance.GetProductList();
 		
 		List<string> storeItemIdentifiers = new List<string>();
 		
 		
-		foreach (StoreItem item in productList.Values)
+		foreach (StoreItem item in someDict.Values)
 		{
 			if (item.googleProductId != null && item.googleProductId.Length > 1)
 			{

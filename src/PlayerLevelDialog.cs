@@ -69,7 +69,7 @@ public class PlayerLevelDialog : Dialog {
 		}
 
 		// This setting hides sharing whatever the unlock result.
-		if (GameParameters.hideAllFB == GameParameters.Bool.True) {
+		if ((int)GameParameters.hideAllFB == GameParameters.Bool.True) {
 			NGUITools.SetActive (fbButton, false);
 		}
 

@@ -373,10 +373,10 @@ public class WeaponSelectDialog : Dialog
 			return true;
 		}
 
-		InventoryManager.ComsumableType currency = item.currencyUsed;
-		int balance = InventoryManager.instance.GetItemCount(currency);
+		InventoryManager.ComsumableType pType = item.currencyUsed;
+		int inventItemCount = InventoryManager.instance.GetItemCount(pType);
 
-		return balance >= item.GetCurrentPrice();
+		return inventItemCount >= item.GetCurrentPrice();
 	}
 	
 	public void SelectClicked() {
